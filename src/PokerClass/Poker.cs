@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Security.Cryptography;
-using MultiplayerPoker;
 using  Facet.Combinatorics;
-using Card = HoldemHand.Card;
 
 namespace PokerClass
 {

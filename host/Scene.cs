@@ -1,0 +1,154 @@
+// Unity's part, in code: the blank objects that the game's scene and prefabs would hold, with the
+// real components on them, named as the code looks them up. No art: textures and sounds are blank.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class Scene
+{
+	// Window of each field-name prefix, so a window shows the items that belong to it.
+	static readonly string[][] windowOfPrefix = {
+		new[] { "loginWindow_", "WindowLogin" }, new[] { "btn_mainmenu_", "WindowMainMenu" },
+		new[] { "user_", "WindowMainMenu" }, new[] { "pro_pic", "WindowMainMenu" },
+		new[] { "settingsButtonsContainer", "WindowMainMenu" },
+		new[] { "btn_gametable_", "WindowHoldemTables" }, new[] { "template", "WindowHoldemTables" },
+		new[] { "scrollArea", "WindowHoldemTables" }, new[] { "btn_frndtable_", "WindowFriendsPlaying" },
+		new[] { "f_", "WindowFriendsPlaying" }, new[] { "udv_", "windowUserDataViewr" },
+		new[] { "fbLoginMsg_", "WindowLoginWithFBMsgBox" }, new[] { "gotChips_", "WindowGotChipsMsg" },
+		new[] { "buyMore_", "WindowBuyMore" }, new[] { "playWithFrnds_", "WindowPlayWithFriends" },
+		new[] { "playwithFrnds_", "WindowPlayWithFriends" }, new[] { "version_", "WindowVersionMisMatch" },
+		new[] { "of_invitation", "WindowFriendsInvitation" }, new[] { "of_", "WindowOnlineFriends" },
+		new[] { "buyin_", "WindowBuyIn" }, new[] { "holdem_", "WindowHoldem" },
+		new[] { "pingMsg", "WindowPingMsgSend" }, new[] { "ct_box_", "controllBox" }, new[] { "ofct_box_", "ofct_box" },
+	};
+
+	// Children that the code finds by name under an object of the scene.
+	static readonly Dictionary<string, string[]> childrenOf = new Dictionary<string, string[]> {
+		{ "winnerPack", new[] { "winner", "NewParticle" } },
+		{ "totalpot_text", new[] { "bg:tk2dSprite", "bg/Sprite2:tk2dSprite" } },
+		{ "Seat", new[] { "Sit Button:tk2dUIItem,Collider,SitButtonEventListener", "ChipPositionPointer", "ChipPositionPointer/C2P", "DealerPositionPointer:Renderer" } },
+	};
+
+	// Objects that the scene holds inactive until the code shows them.
+	static readonly string[] hidden = { "settingsButtonsContainer", "controllBox", "ofct_box", "countDownSlide", "noNetText" };
+
+	static readonly Dictionary<string, int> arrayLength = new Dictionary<string, int> {
+		{ "seats_9", 9 }, { "seats_5", 5 }, { "flopCards", 5 }, { "sitButtonTexture", 9 },
+	};
+
+	static readonly Dictionary<string, GameObject> byName = new Dictionary<string, GameObject>();
+
+	// Builds the game's scene and wakes it: managers first, FBManager last, since its Awake starts
+	// the sign-in at once.
+	public static void BuildGame()
+	{
+		Engine.loading = true;
+		GameObject root = Make("Main", null);
+		foreach (Type t in new[] { typeof(GUIManager), typeof(ConnectionJob), typeof(AudioManager), typeof(App42Manager),
+			typeof(AppWarpManager), typeof(PokerManager), typeof(EventManager), typeof(PushSample), typeof(SynchronizedImageLoader),
+			typeof(NoInternet), typeof(unibillpoker), typeof(FBManager) })
+		{
+			GameObject g = Make(t.Name, root.transform);
+			if (t == typeof(AudioManager)) g.AddComponent<AudioSource>();
+			Fill(g.AddComponent(t));
+		}
+		Engine.Load();
+	}
+
+	static GameObject Make(string name, Transform parent)
+	{
+		GameObject g = new GameObject(name);
+		if (parent != null) g.transform.SetParent(parent, false);
+		if (name.StartsWith("Window") || name.StartsWith("window") || name.Contains("emplate") || Array.IndexOf(hidden, name) >= 0)
+			g.SetActive(false);
+		byName[name] = g;
+		return g;
+	}
+
+	static Transform ParentFor(string field, Component owner)
+	{
+		foreach (string[] p in windowOfPrefix)
+			if (field.StartsWith(p[0]) && field != p[1])
+			{
+				GameObject w;
+				if (!byName.TryGetValue(p[1], out w)) w = Make(p[1], owner.transform);
+				return w.transform;
+			}
+		return owner.transform;
+	}
+
+	// Sets every empty serialized field of a component to a blank object named as the field.
+	static void Fill(Component c)
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			if (f.DeclaringType.Namespace == "UnityEngine" || f.GetValue(c) != null) continue;
+			Type t = f.FieldType;
+			if (t.IsArray && IsSceneType(t.GetElementType()))
+			{
+				int n;
+				arrayLength.TryGetValue(f.Name, out n);
+				Array a = Array.CreateInstance(t.GetElementType(), n);
+				Transform holder = ((GameObject)Object(f.Name, typeof(GameObject), ParentFor(f.Name, c))).transform;
+				for (int i = 0; i < n; i++)
+					a.SetValue(Object(f.Name.StartsWith("seats") ? "Seat" + i : f.Name + i, t.GetElementType(), holder, true), i);
+				f.SetValue(c, a);
+			}
+			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+				f.SetValue(c, Activator.CreateInstance(t));
+			else if (t == typeof(Texture) || t == typeof(AudioClip) || t == typeof(GUISkin))
+			{
+				UnityEngine.Object o = t == typeof(Texture) ? new Texture2D(2, 2) : (UnityEngine.Object)Activator.CreateInstance(t);
+				o.name = f.Name;
+				f.SetValue(c, o);
+			}
+			else if (IsSceneType(t))
+				f.SetValue(c, Object(f.Name, t, ParentFor(f.Name, c)));
+		}
+	}
+
+	static bool IsSceneType(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
+
+	static object Object(string name, Type t, Transform parent, bool element = false)
+	{
+		GameObject g;
+		if (element || !byName.TryGetValue(name, out g))
+		{
+			g = Make(name, parent);
+			if (t == typeof(tk2dUIItem))
+			{
+				g.AddComponent<Collider>();
+				GameObject graphic = Make("ButtonGraphic", g.transform);
+				graphic.AddComponent<tk2dSlicedSprite>();
+				graphic.AddComponent<ButtonHoverEffect>().uiItem = g.AddComponent<tk2dUIItem>();
+			}
+			string[] kids;
+			if (childrenOf.TryGetValue(name.StartsWith("Seat") ? "Seat" : name, out kids))
+				foreach (string k in kids)
+				{
+					string[] parts = k.Split(':');
+					Transform p = g.transform;
+					string[] path = parts[0].Split('/');
+					for (int i = 0; i < path.Length - 1; i++) p = p.Find(path[i]);
+					GameObject child = Make(path[path.Length - 1], p);
+					if (parts.Length > 1)
+						foreach (string type in parts[1].Split(','))
+							child.AddComponent(FindType(type));
+				}
+		}
+		if (t == typeof(GameObject)) return g;
+		if (t == typeof(Transform)) return g.transform;
+		Component existing = (Component)typeof(GameObject).GetMethod("GetComponent").MakeGenericMethod(t).Invoke(g, null);
+		if (existing != null) return existing;
+		Component added = g.AddComponent(t);
+		Fill(added);
+		return added;
+	}
+
+	static Type FindType(string name)
+	{
+		return typeof(GUIManager).Assembly.GetType(name) ?? typeof(GUIManager).Assembly.GetType("UnityEngine." + name);
+	}
+}

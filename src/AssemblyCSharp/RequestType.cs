@@ -1,0 +1,7 @@
+namespace AssemblyCSharp
+{
+	/// <summary>
+	/// What App42Manager.FireRequestForEntry does with the player's record.
+	/// </summary>
+	public enum RequestType { CreateNew }
+}
