@@ -26,14 +26,13 @@ namespace PokerClass
 				cardType = name[1].ToString().ToLower();
 				cardNum = name[0].ToString().ToLower();
 			}else{
-				// Three-character codes take the first two characters as the rank; those do not
-				// match the one-letter rank table, so IndexOf returns -1.
+				// Three-character codes ("10h") take the first two characters as the rank.
 				cardType = name[2].ToString().ToLower();
 				cardNum = name[0].ToString().ToLower()+name[1].ToString().ToLower();
 			}
 			
 			string[] types = new string[]{"c","d","h","s"};
-			string[] cardNumc = new string[]{"a","2","3","4","5","6","7","8","9","t","j","q","k"};
+			string[] cardNumc = new string[]{"a","2","3","4","5","6","7","8","9","10","j","q","k"};
 			
 			// An unknown suit or rank makes IndexOf return -1, giving a negative or wrong index.
 			return Array.IndexOf(types,cardType)*13 + Array.IndexOf(cardNumc,cardNum);

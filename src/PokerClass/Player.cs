@@ -401,9 +401,9 @@ namespace PokerClass
 					pokerGame.player[i].givenChips = 0;
 					pokerGame.player[i].isCalled  = false;
 					
-					// Bodies run only for the player whose state is NONE; endIndex goes to the
-					// nearest earlier player still able to act, wrapping past seat 0.
-					if(pokerGame.player[i].presentStat == PlayerState.NONE)
+					// From the small blind's seat, endIndex goes to the nearest earlier player still
+					// able to act, wrapping past seat 0.
+					if(pokerGame.player[i].presentStat == PlayerState.SmallBlind)
 						for (int num= 1; num < pokerGame.PlayerNum; num++)
 						{                       
 							if(((i - num) >= 0) && (!pokerGame.player[i - num].isFolded) && (!pokerGame.player[i - num].isAllin))

@@ -257,7 +257,7 @@ namespace PokerClass
 				}
 				// Handles a small blind who can no longer act by moving to the next seat that can,
 				// wrapping around to low seats.
-				if(player[i].presentStat == PlayerState.SmallBlind && player[i].isFolded == true && player[i].isAllin == true){
+				if(player[i].presentStat == PlayerState.SmallBlind && (player[i].isFolded == true || player[i].isAllin == true)){
 					for(int j=1;j<playerNum;j++){
 						if(i+j < playerNum){
 							if(player[i+j].isFolded == false && player[i+j].isAllin == false){
@@ -272,12 +272,12 @@ namespace PokerClass
 								break;
 							}
 						}else{
-							if(player[j-1].isFolded == false && player[j-1].isAllin == false){
-								player[j-1].isActive = true;
-								activePlayerID = j-1;
+							if(player[i+j-playerNum].isFolded == false && player[i+j-playerNum].isAllin == false){
+								player[i+j-playerNum].isActive = true;
+								activePlayerID = i+j-playerNum;
 								for(int k=0;k<playerNum;k++){
 						
-									if(j-1 != k){
+									if(i+j-playerNum != k){
 										player[k].isActive = false;
 									}
 								}
