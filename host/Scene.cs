@@ -44,6 +44,7 @@ public static class Scene
 	// the sign-in at once.
 	public static void BuildGame()
 	{
+		byName.Clear();
 		Engine.loading = true;
 		GameObject root = Make("Main", null);
 		foreach (Type t in new[] { typeof(GUIManager), typeof(ConnectionJob), typeof(AudioManager), typeof(App42Manager),
