@@ -1,5 +1,6 @@
 // The host example: plays Unity's part for the game. It builds the scene, runs the frame loop and
-// reads typed commands, one a line (see README). `host server` runs the AppWarp stand-in server.
+// reads typed commands, one a line (see README). `host server` runs the AppWarp stand-in server;
+// `host NAME` loads one of the scenes in Demos.cs instead of the game's.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -19,7 +20,12 @@ public static class Program
 			WarpStandIn.WarpServer.Run();
 			return 0;
 		}
-		Scene.BuildGame();
+		if (args.Length == 0) Scene.BuildGame();
+		else if (!Demos.Build(args[0]))
+		{
+			Console.WriteLine("no scene " + args[0] + "; the scenes: server, " + string.Join(", ", Demos.names));
+			return 1;
+		}
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
 		float waitUntil = 0;
@@ -46,11 +52,12 @@ public static class Program
 		{
 			switch (w[0])
 			{
-				case "click": Click(arg); break;
+				case "click": { int n, sp = arg.LastIndexOf(' '); if (sp > 0 && int.TryParse(arg.Substring(sp + 1), out n)) Click(arg.Substring(0, sp), n); else Click(arg); break; }
 				case "scroll": { string[] a = arg.Split(' '); Find<tk2dUIScrollbar>(a[0]).Value = float.Parse(a[1]); break; }
 				case "toggle": { string[] a = arg.Split(' '); Find<tk2dUIToggleButtonGroup>(a[0]).SelectedIndex = int.Parse(a[1]); break; }
 				case "type": GUI.Type(arg); break;
 				case "press": GUI.Press(arg); break;
+				case "orient": Input.deviceOrientation = arg == "right" ? DeviceOrientation.LandscapeRight : DeviceOrientation.LandscapeLeft; break;
 				case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 				case "wait": return Time.time + float.Parse(arg);
 				case "show": Console.Write(Show()); break;
@@ -70,18 +77,26 @@ public static class Program
 		throw new Exception("no active " + typeof(T).Name + " named " + name);
 	}
 
-	// A click reaches a tk2dUIItem whose object is active and whose collider is enabled.
-	public static void Click(string name)
+	// A click reaches a tk2dUIItem whose object is active and whose collider is enabled; n picks the
+	// nth active item of that name (a row of a list), in the order the objects were made.
+	public static void Click(string name, int n = 0)
 	{
 		foreach (GameObject g in Engine.Objects.ToArray())
 		{
 			tk2dUIItem item = g.GetComponent<tk2dUIItem>();
 			Collider c = g.GetComponent<Collider>();
-			if (g.name == name && item != null && item.enabled && g.activeInHierarchy && (c == null || c.enabled))
+			if (g.name != name || item == null || !g.activeInHierarchy) continue;
+			if (n > 1)
+			{
+				n--;
+				continue;
+			}
+			if (item.enabled && (c == null || c.enabled))
 			{
 				item.SimulateClick();
 				return;
 			}
+			if (n == 1) break;
 		}
 		throw new Exception("nothing to click named " + name);
 	}
@@ -98,6 +113,7 @@ public static class Program
 				Describe(g.transform, s, "  ");
 			}
 		foreach (string d in GUI.drawn) s.AppendLine("gui " + d);
+		s.Append(Demos.Show());
 		return s.ToString();
 	}
 

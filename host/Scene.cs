@@ -10,7 +10,9 @@ public static class Scene
 {
 	// Window of each field-name prefix, so a window shows the items that belong to it.
 	static readonly string[][] windowOfPrefix = {
-		new[] { "loginWindow_", "WindowLogin" }, new[] { "btn_mainmenu_", "WindowMainMenu" },
+		new[] { "loginWindow_", "WindowLogin" }, new[] { "btn_mainmenu_sound", "settingsButtonsContainer" },
+		new[] { "btn_mainmenu_vibrate", "settingsButtonsContainer" }, new[] { "btn_mainmenu_logout", "settingsButtonsContainer" },
+		new[] { "btn_mainmenu_", "WindowMainMenu" },
 		new[] { "user_", "WindowMainMenu" }, new[] { "pro_pic", "WindowMainMenu" },
 		new[] { "settingsButtonsContainer", "WindowMainMenu" },
 		new[] { "btn_gametable_", "WindowHoldemTables" }, new[] { "template", "WindowHoldemTables" },
@@ -21,7 +23,8 @@ public static class Scene
 		new[] { "playwithFrnds_", "WindowPlayWithFriends" }, new[] { "version_", "WindowVersionMisMatch" },
 		new[] { "of_invitation", "WindowFriendsInvitation" }, new[] { "of_", "WindowOnlineFriends" },
 		new[] { "buyin_", "WindowBuyIn" }, new[] { "holdem_", "WindowHoldem" },
-		new[] { "pingMsg", "WindowPingMsgSend" }, new[] { "ct_box_", "controllBox" }, new[] { "ofct_box_", "ofct_box" },
+		new[] { "pingMsg", "WindowPingMsgSend" }, new[] { "seats_", "WindowGameTable" },
+		new[] { "gameTableMsg", "WindowGameTable" }, new[] { "to_lobbyBtn", "WindowGameTable" }, new[] { "ct_box_", "controllBox" }, new[] { "ofct_box_", "ofct_box" },
 	};
 
 	// Children that the code finds by name under an object of the scene.
@@ -29,6 +32,24 @@ public static class Scene
 		{ "winnerPack", new[] { "winner", "NewParticle" } },
 		{ "totalpot_text", new[] { "bg:tk2dSprite", "bg/Sprite2:tk2dSprite" } },
 		{ "Seat", new[] { "Sit Button:tk2dUIItem,Collider,SitButtonEventListener", "ChipPositionPointer", "ChipPositionPointer/C2P", "DealerPositionPointer:Renderer" } },
+		{ "template", new[] { "RoomName:tk2dTextMesh", "Players:tk2dTextMesh", "Blind:tk2dTextMesh", "MinMax:tk2dTextMesh", "JoinButton:tk2dUIItem,Collider,JoinButtonEventListener" } },
+		{ "f_template", new[] { "RoomName:tk2dTextMesh", "Players:tk2dTextMesh", "Blind:tk2dTextMesh", "MinMax:tk2dTextMesh", "JoinButton:tk2dUIItem,Collider,JoinButtonEventListener" } },
+		{ "playwithFrnds_OnF_Template", new[] { "ProPic:Renderer", "Name:tk2dTextMesh", "JoinButton:tk2dUIItem,Collider,JoinFrndRoomBtnEventListener", "JoinButton/ButtonGraphic:tk2dSlicedSprite", "JoinButton/ButtonGraphic/Text:tk2dTextMesh" } },
+		{ "playwithFrnds_OffF_Template", new[] { "ProPic:Renderer", "Name:tk2dTextMesh", "PingButton:tk2dUIItem,Collider,PingButtonEventListener" } },
+		{ "of_template", new[] { "ProPic:Renderer", "Name:tk2dTextMesh", "InviteButton:tk2dUIItem,Collider,InviteButtonEventListener" } },
+		{ "udv_bestCard", new[] { "card (0):tk2dSlicedSprite", "card (1):tk2dSlicedSprite", "card (2):tk2dSlicedSprite", "card (3):tk2dSlicedSprite", "card (4):tk2dSlicedSprite" } },
+	};
+
+	// Components that the code gets from a scene object itself.
+	static readonly Dictionary<string, string[]> componentsOf = new Dictionary<string, string[]> {
+		{ "pro_pic", new[] { "Renderer" } }, { "flopCards", new[] { "tk2dSprite" } },
+		{ "of_invitation_joinBtn", new[] { "JoinButtonEventListener" } },
+	};
+
+	// Numbers that the scene sets on the components: the sprite ids of the settings buttons.
+	static readonly Dictionary<string, int> numberOf = new Dictionary<string, int> {
+		{ "id_soundon_normal", 11 }, { "id_soundon_hover", 12 }, { "id_soundoff_normal", 13 }, { "id_soundoff_hover", 14 },
+		{ "id_vibrateon_normal", 21 }, { "id_vibrateon_hover", 22 }, { "id_vibrateoff_normal", 23 }, { "id_vibrateoff_hover", 24 },
 	};
 
 	// Objects that the scene holds inactive until the code shows them.
@@ -44,8 +65,8 @@ public static class Scene
 	// the sign-in at once.
 	public static void BuildGame()
 	{
-		byName.Clear();
 		Engine.loading = true;
+		byName.Clear();
 		GameObject root = Make("Main", null);
 		foreach (Type t in new[] { typeof(GUIManager), typeof(ConnectionJob), typeof(AudioManager), typeof(App42Manager),
 			typeof(AppWarpManager), typeof(PokerManager), typeof(EventManager), typeof(PushSample), typeof(SynchronizedImageLoader),
@@ -55,14 +76,28 @@ public static class Scene
 			if (t == typeof(AudioManager)) g.AddComponent<AudioSource>();
 			Fill(g.AddComponent(t));
 		}
+		// The screen helpers: the screen follows the device; the main menu's profile and settings
+		// buttons keep to the top corners.
+		root.AddComponent<ScreenRotation>();
+		Camera cam = Make("Main Camera", null).AddComponent<Camera>();
+		Anchor("btn_mainmenu_userInfoBtn", ScreenAnchorPosition.AnchorPosition.TopLeft, cam);
+		Anchor("btn_mainmenu_settings", ScreenAnchorPosition.AnchorPosition.TopRight, cam);
 		Engine.Load();
+	}
+
+	static void Anchor(string name, ScreenAnchorPosition.AnchorPosition corner, Camera cam)
+	{
+		ScreenAnchorPosition a = byName[name].AddComponent<ScreenAnchorPosition>();
+		a.anchorPosition = corner;
+		a.cam = cam;
+		byName[name].AddComponent<ShownTransform>();
 	}
 
 	static GameObject Make(string name, Transform parent)
 	{
 		GameObject g = new GameObject(name);
 		if (parent != null) g.transform.SetParent(parent, false);
-		if (name.StartsWith("Window") || name.StartsWith("window") || name.Contains("emplate") || Array.IndexOf(hidden, name) >= 0)
+		if (name.StartsWith("Window") || name.StartsWith("window") || (name.Contains("emplate") && !name.EndsWith("_container")) || Array.IndexOf(hidden, name) >= 0)
 			g.SetActive(false);
 		byName[name] = g;
 		return g;
@@ -74,7 +109,7 @@ public static class Scene
 			if (field.StartsWith(p[0]) && field != p[1])
 			{
 				GameObject w;
-				if (!byName.TryGetValue(p[1], out w)) w = Make(p[1], owner.transform);
+				if (!byName.TryGetValue(p[1], out w)) w = Make(p[1], ParentFor(p[1], owner));
 				return w.transform;
 			}
 		return owner.transform;
@@ -85,6 +120,8 @@ public static class Scene
 	{
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
+			int number;
+			if (numberOf.TryGetValue(f.Name, out number)) f.SetValue(c, number);
 			if (f.DeclaringType.Namespace == "UnityEngine" || f.GetValue(c) != null) continue;
 			Type t = f.FieldType;
 			if (t.IsArray && IsSceneType(t.GetElementType()))
@@ -138,6 +175,10 @@ public static class Scene
 						foreach (string type in parts[1].Split(','))
 							child.AddComponent(FindType(type));
 				}
+			string[] own;
+			if (componentsOf.TryGetValue(element ? name.TrimEnd("0123456789".ToCharArray()) : name, out own))
+				foreach (string type in own)
+					g.AddComponent(FindType(type));
 		}
 		if (t == typeof(GameObject)) return g;
 		if (t == typeof(Transform)) return g.transform;

@@ -58,7 +58,12 @@ public class ConnectionJob : MonoBehaviour
 
     public void AddJob(string msg)
     {
-        jobs2do++;
+        // A job that is already pending (a retried connect) is counted once.
+        if (!jobList.Contains(msg))
+        {
+            jobList.Add(msg);
+            jobs2do++;
+        }
         guilog = "td : " + jobs2do + " JOB: " + msg + "\n" + guilog;
         log.text = msg;
         log.Commit();
@@ -72,7 +77,9 @@ public class ConnectionJob : MonoBehaviour
 
     public void RemoveJob(string msg)
     {
-        this.jobs2do = Mathf.Clamp(jobs2do - 1, 0, 100);
+        // Only a pending job is taken off, so removing one twice leaves the others counted.
+        if (jobList.Remove(msg))
+            this.jobs2do = Mathf.Clamp(jobs2do - 1, 0, 100);
         guilog = "remaining " + this.jobs2do + "\n" + guilog;
         if (jobs2do == 0)
         {

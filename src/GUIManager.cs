@@ -349,6 +349,7 @@ public class GUIManager : tk2dUIBaseDemoController
 		btn_mainmenu_logout.OnClick += btn_mainmenu_logoutF;
         btn_mainmenu_buyMore.OnClick += btn_mainmenu_buyMoreF;
         btn_mainmenu_playWithFrnds.OnClick += btn_mainmenu_playWithFrndsF;
+        btn_mainmenu_frndstables.OnClick += btn_mainmenu_frndstablesF;
 		
 		//Table Events        
 		btn_gametable_refresh.OnClick += btn_gametable_refreshF;
@@ -445,6 +446,7 @@ public class GUIManager : tk2dUIBaseDemoController
 		btn_mainmenu_logout.OnClick -= btn_mainmenu_logoutF;
         btn_mainmenu_buyMore.OnClick -= btn_mainmenu_buyMoreF;
         btn_mainmenu_playWithFrnds.OnClick -= btn_mainmenu_playWithFrndsF;
+        btn_mainmenu_frndstables.OnClick -= btn_mainmenu_frndstablesF;
 		
 		//Table Events        
 		btn_gametable_refresh.OnClick -= btn_gametable_refreshF;
@@ -3368,7 +3370,7 @@ public class GUIManager : tk2dUIBaseDemoController
             string highest_balance = o["highest_balance"].ToString().Split('"')[1];
             string hands_won = o["hands_won"].ToString().Split('"')[1];
             string hands_played = o["hands_played"].ToString().Split('"')[1];
-            string best_cards = o["best_cards"].ToString();
+            string best_cards = o["best_cards"].ToString().Split('"')[1];
             string balance = o["balance"].ToString().Split('"')[1];
             string start_date = o["start_date"].ToString().Split('"')[1];
             
@@ -3385,9 +3387,7 @@ public class GUIManager : tk2dUIBaseDemoController
             
             if (!string.IsNullOrEmpty(best_cards))
             {
-                // The raw JSON node still has its quotes, so only the text inside them is kept;
-                // the first of the six pieces is skipped to get the five cards.
-                best_cards = best_cards.Split('"')[1];//needed for some reason
+                // The first of the six pieces is skipped to get the five cards.
                 string[] cards = best_cards.Split(' ');
                 for (int i = 0; i < 5; i++)
                 {

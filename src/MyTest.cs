@@ -26,6 +26,7 @@ public class MyTest : MonoBehaviour {
 	void Start () {
 		// One Listener instance receives every callback type, so its state and debug text reflect
 		// all responses.
+		WarpClient.initialize(apiKey, secretKey);
 		WarpClient.GetInstance().AddConnectionRequestListener(listen);
 		WarpClient.GetInstance().AddChatRequestListener(listen);
 		WarpClient.GetInstance().AddLobbyRequestListener(listen);
@@ -56,6 +57,7 @@ public class MyTest : MonoBehaviour {
 
 			if(GUI.Button(new Rect(475,20,50,50),"Connect")){
 				GlobalContext.localUsername = username;
+				WarpClient.GetInstance().Connect(username);
 				isConnected = true;
 			}
 		}else{

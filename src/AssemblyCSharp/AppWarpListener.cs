@@ -303,6 +303,11 @@ namespace AssemblyCSharp
 					if(!eventObj.isLocationLobby() && !GameData.friends_room_ids.Contains(eventObj.getLocationId())){
 						GameData.friends_room_ids.Add(eventObj.getLocationId());
 					}
+					//the last friend's place is in: list the friends' tables
+					if(GameData.onFrndsTableWindow && AppWarpManager.instance.frndsInfoToCollect < 1){
+						GUIManager.instance.collectingFrndInfo = false;
+						GUIManager.instance.UpdateFriendsTable();
+					}
 				}
 			}
 			else { //user have no live info
@@ -317,6 +322,10 @@ namespace AssemblyCSharp
 						}
 						else GUIManager.instance.PopulateOffLineFrndsList();
 					}
+				}
+				else if(GameData.onFrndsTableWindow && AppWarpManager.instance.frndsInfoToCollect < 1){
+					GUIManager.instance.collectingFrndInfo = false;
+					GUIManager.instance.UpdateFriendsTable();
 				}
 			}
 		}

@@ -1,7 +1,7 @@
 // Stand-in for the App42 cloud SDK (core): the callback interface, the exception, the log and ServiceAPI,
 // which builds the storage, timer and push services. Everything is kept as plain JSON files in the folder
 // named by APP42_DATA (default: "App42Data" in the working directory), shared by all processes on this
-// machine. Callbacks are called at once, on the caller's thread.
+// machine. Callbacks are called on the next frame of the Engine, as a server's answer comes later.
 using System;
 using System.IO;
 using System.Text;

@@ -30,10 +30,11 @@ public class tk2dTextMesh : MonoBehaviour
 
 public class tk2dBaseSprite : MonoBehaviour
 {
-	public int spriteId;
+	int id;
 	public string spriteName;
 	public Vector3 scale = Vector3.one;
-	public void SetSprite(string name) { spriteName = name; spriteId = -1; }
+	public int spriteId { get { return id; } set { id = value; spriteName = null; } }
+	public void SetSprite(string name) { id = -1; spriteName = name; }
 }
 public class tk2dSprite : tk2dBaseSprite { }
 public class tk2dSlicedSprite : tk2dBaseSprite { }
