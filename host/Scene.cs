@@ -24,7 +24,11 @@ public static class Scene
 		new[] { "of_invitation", "WindowFriendsInvitation" }, new[] { "of_", "WindowOnlineFriends" },
 		new[] { "buyin_", "WindowBuyIn" }, new[] { "holdem_", "WindowHoldem" },
 		new[] { "pingMsg", "WindowPingMsgSend" }, new[] { "seats_", "WindowGameTable" },
-		new[] { "gameTableMsg", "WindowGameTable" }, new[] { "to_lobbyBtn", "WindowGameTable" }, new[] { "ct_box_", "controllBox" }, new[] { "ofct_box_", "ofct_box" },
+		new[] { "gameTableMsg", "WindowGameTable" }, new[] { "to_lobbyBtn", "WindowGameTable" },
+		new[] { "standUp_Btn", "backMenuPanel" }, new[] { "backMenu_closeBtn", "backMenuPanel" }, new[] { "backMenu", "WindowGameTable" },
+		new[] { "chatBtn", "WindowGameTable" }, new[] { "totalpot_text", "WindowGameTable" }, new[] { "flopCards", "WindowGameTable" },
+		new[] { "card1", "cardGroup" }, new[] { "card2", "cardGroup" }, new[] { "cardGroup", "WindowGameTable" },
+		new[] { "countDownText", "countDownSlide" }, new[] { "inviteBtn", "WindowGameTable" }, new[] { "ct_box_", "controllBox" }, new[] { "ofct_box_", "ofct_box" },
 	};
 
 	// Children that the code finds by name under an object of the scene.
@@ -37,6 +41,8 @@ public static class Scene
 		{ "playwithFrnds_OnF_Template", new[] { "ProPic:Renderer", "Name:tk2dTextMesh", "JoinButton:tk2dUIItem,Collider,JoinFrndRoomBtnEventListener", "JoinButton/ButtonGraphic:tk2dSlicedSprite", "JoinButton/ButtonGraphic/Text:tk2dTextMesh" } },
 		{ "playwithFrnds_OffF_Template", new[] { "ProPic:Renderer", "Name:tk2dTextMesh", "PingButton:tk2dUIItem,Collider,PingButtonEventListener" } },
 		{ "of_template", new[] { "ProPic:Renderer", "Name:tk2dTextMesh", "InviteButton:tk2dUIItem,Collider,InviteButtonEventListener" } },
+		{ "PlayerProfile", new[] { "Timer", "Timer/ProgressBars:RectProgressBar", "Timer/ProgressBars/Bar", "C2P:tk2dTextMesh", "C2P/Sprite1:tk2dSprite",
+			"c1:tk2dSprite", "c2:tk2dSprite", "Noti:tk2dSprite", "NotiDescrip:tk2dTextMesh", "N and B:tk2dTextMesh", "Picture:Renderer", "Dealer" } },
 		{ "udv_bestCard", new[] { "card (0):tk2dSlicedSprite", "card (1):tk2dSlicedSprite", "card (2):tk2dSlicedSprite", "card (3):tk2dSlicedSprite", "card (4):tk2dSlicedSprite" } },
 	};
 
@@ -44,6 +50,13 @@ public static class Scene
 	static readonly Dictionary<string, string[]> componentsOf = new Dictionary<string, string[]> {
 		{ "pro_pic", new[] { "Renderer" } }, { "flopCards", new[] { "tk2dSprite" } },
 		{ "of_invitation_joinBtn", new[] { "JoinButtonEventListener" } },
+		{ "PlayerProfile", new[] { "tk2dUIItem", "Collider", "UserDataViewer" } },
+	};
+
+	// The prefabs that the code instantiates, by field: made at the root, where no window shows
+	// them, and named so that a copy is "PlayerProfile(Clone)".
+	static readonly Dictionary<string, string> prefabOf = new Dictionary<string, string> {
+		{ "playerTemplate", "PlayerProfile" }, { "dummyseat", "DummySeat" },
 	};
 
 	// Numbers that the scene sets on the components: the sprite ids of the settings buttons.
@@ -53,7 +66,8 @@ public static class Scene
 	};
 
 	// Objects that the scene holds inactive until the code shows them.
-	static readonly string[] hidden = { "settingsButtonsContainer", "controllBox", "ofct_box", "countDownSlide", "noNetText" };
+	static readonly string[] hidden = { "settingsButtonsContainer", "controllBox", "ofct_box", "countDownSlide", "noNetText", "backMenuPanel",
+		"Timer", "C2P", "c1", "c2", "Noti", "NotiDescrip", "Dealer" };
 
 	static readonly Dictionary<string, int> arrayLength = new Dictionary<string, int> {
 		{ "seats_9", 9 }, { "seats_5", 5 }, { "flopCards", 5 }, { "sitButtonTexture", 9 },
@@ -82,6 +96,8 @@ public static class Scene
 		Camera cam = Make("Main Camera", null).AddComponent<Camera>();
 		Anchor("btn_mainmenu_userInfoBtn", ScreenAnchorPosition.AnchorPosition.TopLeft, cam);
 		Anchor("btn_mainmenu_settings", ScreenAnchorPosition.AnchorPosition.TopRight, cam);
+		// The seats lie in a row from x = 1; the player's own seat is turned to the first place.
+		byName["usersit_table5"].transform.position = byName["usersit_table9"].transform.position = new Vector3(1, 0, 0);
 		Engine.Load();
 	}
 
@@ -131,7 +147,10 @@ public static class Scene
 				Array a = Array.CreateInstance(t.GetElementType(), n);
 				Transform holder = ((GameObject)Object(f.Name, typeof(GameObject), ParentFor(f.Name, c))).transform;
 				for (int i = 0; i < n; i++)
-					a.SetValue(Object(f.Name.StartsWith("seats") ? "Seat" + i : f.Name + i, t.GetElementType(), holder, true), i);
+					{
+					a.SetValue(Object(f.Name.StartsWith("seats") ? "Seat" + (i + 1) : f.Name + i, t.GetElementType(), holder, true), i);
+					if (f.Name.StartsWith("seats")) holder.GetChild(i).localPosition = new Vector3(i + 1, 0, 0);
+				}
 				f.SetValue(c, a);
 			}
 			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
@@ -152,6 +171,12 @@ public static class Scene
 	static object Object(string name, Type t, Transform parent, bool element = false)
 	{
 		GameObject g;
+		string prefab;
+		if (prefabOf.TryGetValue(name, out prefab))
+		{
+			name = prefab;
+			parent = null;
+		}
 		if (element || !byName.TryGetValue(name, out g))
 		{
 			g = Make(name, parent);
@@ -176,9 +201,17 @@ public static class Scene
 							child.AddComponent(FindType(type));
 				}
 			string[] own;
-			if (componentsOf.TryGetValue(element ? name.TrimEnd("0123456789".ToCharArray()) : name, out own))
+			if (componentsOf.TryGetValue(element ? name.TrimEnd("0123456789".ToCharArray()) : name, out own) && (element || !arrayLength.ContainsKey(name)))
 				foreach (string type in own)
 					g.AddComponent(FindType(type));
+			if (name == "PlayerProfile")
+			{
+				// The turn timer's one bar, and the backs of the two cards.
+				RectProgressBar timer = g.transform.Find("Timer").Find("ProgressBars").GetComponent<RectProgressBar>();
+				timer.bars = new List<GameObject> { timer.transform.Find("Bar").gameObject };
+				timer.pivotPoints = new List<PivotPoint> { PivotPoint.OnLeft };
+				g.transform.Find("c1").GetComponent<tk2dSprite>().spriteId = g.transform.Find("c2").GetComponent<tk2dSprite>().spriteId = 52;
+			}
 		}
 		if (t == typeof(GameObject)) return g;
 		if (t == typeof(Transform)) return g.transform;

@@ -156,16 +156,252 @@ public class AppWarpManager : MonoBehaviour
 		listen.requesting4SingleRoomInfo = true;
 		WarpClient.GetInstance().GetLiveRoomInfo(GameData.joinedRoomAdd);
 	}
-	public void RequestForSeat(int seatNo) { }
-	public void LeaveSeat() { }
-	public void UpdateBalanceInMasterServer() { }
-	public void SendPublicAdminInfoRequest() { }
-	public void SendNewAdminInfo(string adminID) { }
-	public void FindNewAdmin() { }
-	public void FireMessageProcessor(string msg) { }
-	public void FirePublicMessageProcessor(string msg) { }
-	public void SendGameMove(string turn, string amount) { }
-	public void SendTimerStartMsgToSpec(string userID) { }
-	public void SendInvitation(string name, string userID, string roomAddress) { }
-	public void SendMessage(JSONClass msg) { }
+
+	// The table's messages: JSON with the sender and a key. Private ones go by private chat; the
+	// room's go as updates to the room, so every player (the sender too) gets them in the order
+	// the server took them.
+	JSONClass Message(string key)
+	{
+		JSONClass m = new JSONClass();
+		m.Add("sender", GameData.user_id);
+		m.Add("key", key);
+		return m;
+	}
+
+	// An update's bytes are the string's chars copied byte for byte, as AppWarpListener.GetString
+	// reads them.
+	void SendToRoom(JSONClass m)
+	{
+		string s = m.ToString();
+		byte[] bytes = new byte[s.Length * sizeof(char)];
+		System.Buffer.BlockCopy(s.ToCharArray(), 0, bytes, 0, bytes.Length);
+		WarpClient.GetInstance().SendUpdatePeers(bytes);
+	}
+
+	static string Field(JObject ob, string key)
+	{
+		return ob[key].ToString().Split('"')[1];
+	}
+
+	// This player's live user data, as the listener reads it when he sits down.
+	JSONClass MyData()
+	{
+		JSONClass m = new JSONClass();
+		m.Add("name", GameData.user_displayName);
+		m.Add("fblog", GameData.isLogedinWithFB ? "1" : "0");
+		if (GameData.isLogedinWithFB)
+			m.Add("url", "https://graph.facebook.com/" + GameData.user_id + "/picture?type=large");
+		m.Add("chips", GameData.user_inGameBalance.ToString());
+		return m;
+	}
+
+	static GameObject SeatNamed(string name)
+	{
+		foreach (GameObject s in GameData.joinedRoomInfo.maxUser == 5 ? GUIManager.instance.seats_5 : GUIManager.instance.seats_9)
+			if (s.name == name)
+				return s;
+		return null;
+	}
+
+	// Asks the room for the seat; every player books it for the first who asked for it.
+	public void RequestForSeat(int seatNo)
+	{
+		WarpClient.GetInstance().SetCustomUserData(GameData.user_id, MyData().ToString());
+		JSONClass m = Message("seat?");
+		m.Add("seat", "Seat" + seatNo);
+		SendToRoom(m);
+	}
+
+	// Stands up: every player frees the seat.
+	public void LeaveSeat()
+	{
+		if (GameData.isSitting)
+			SendToRoom(Message("stand"));
+	}
+
+	// Puts this player's stack into his live user data.
+	public void UpdateBalanceInMasterServer()
+	{
+		listen.settingUserBalance = true;
+		WarpClient.GetInstance().GetLiveUserInfo(GameData.user_id);
+	}
+
+	public void SendPublicAdminInfoRequest()
+	{
+		SendToRoom(Message("admin?"));
+	}
+
+	public void SendNewAdminInfo(string adminID)
+	{
+		JSONClass m = Message("admin=");
+		m.Add("admin", adminID);
+		SendToRoom(m);
+	}
+
+	// The admin left or paused: every player picks the same new one from the room's users.
+	public void FindNewAdmin()
+	{
+		if (EventManager.instance.IsUserPaused(GameData.admin_id))
+			listen.setAdminMutually = true;
+		else
+			listen.requesting4NewAdmin = true;
+		WarpClient.GetInstance().GetLiveRoomInfo(GameData.joinedRoomAdd);
+	}
+
+	// The table's part of the messages.
+	void ProcessTableMessage(string key, JObject ob)
+	{
+		string sender = Field(ob, "sender");
+		GUIManager gui = GUIManager.instance;
+		if (GameData.joinedRoomInfo == null)
+			return;
+		switch (key)
+		{
+		case "admin?":
+			if (GameData.isUserAdmin && sender != GameData.user_id)
+			{
+				JSONClass m = Message("admin=");
+				m.Add("admin", GameData.user_id);
+				WarpClient.GetInstance().sendPrivateChat(sender, m.ToString());
+			}
+			break;
+		case "admin=":
+			bool was = GameData.isUserAdmin;
+			GameData.admin_id = Field(ob, "admin");
+			GameData.isUserAdmin = GameData.admin_id == GameData.user_id;
+			if (GameData.isUserAdmin && !was)
+				PokerManager.instance.FireCheckPokerStart();
+			break;
+		case "info?":
+			if (GameData.isUserAdmin && GameData.hasGameStarted && PokerManager.instance.new_poker_game.activePlayerID >= 0)
+				SendTimerStartMsgToSpec(PokerManager.instance.ActiveName());
+			if (gui.occupied_seats.ContainsKey(GameData.user_id))
+			{
+				JSONClass m = MyData();
+				m.Add("sender", GameData.user_id);
+				m.Add("key", "info=");
+				m.Add("seat", gui.occupied_seats[GameData.user_id].name);
+				WarpClient.GetInstance().sendPrivateChat(sender, m.ToString());
+			}
+			break;
+		case "info=":
+			if (ob["seat"] != null && !gui.occupied_seats.ContainsKey(sender) && gui.BookPlayerSeat(Field(ob, "seat"), sender))
+			{
+				RoomPlayer p = new RoomPlayer();
+				p.id = sender;
+				p.name = Field(ob, "name");
+				p.fblog = Field(ob, "fblog") == "1";
+				if (p.fblog)
+					p.url = Field(ob, "url");
+				p.chips = long.Parse(Field(ob, "chips"));
+				gui.IEAddPlayerToTable(p);
+			}
+			break;
+		case "seat?":
+			GameObject seat = SeatNamed(Field(ob, "seat"));
+			if (seat != null && seat.transform.FindChild("Sit Button").gameObject.activeSelf && !gui.occupied_seats.ContainsKey(sender))
+			{
+				gui.BookPlayerSeat(seat.name, sender);
+				listen.addingPlayerOnTable++;
+				WarpClient.GetInstance().GetLiveUserInfo(sender);
+				if (sender == GameData.user_id)
+				{
+					gui.UpdateUserChipsInfo();
+					UpdateBalanceInMasterServer();
+				}
+			}
+			else if (sender == GameData.user_id)
+				gui.ShowLogMessage("The seat is taken");
+			break;
+		case "stand":
+			RoomPlayer leaving = GameData.roomPlayers.Find(x => x.id == sender);
+			if (leaving != null)
+			{
+				if (GameData.hasGameStarted)
+					PokerManager.instance.RemovePokerPlayer(sender);
+				gui.FireRemovePlayerFromTable(leaving);
+			}
+			if (sender == GameData.user_id)
+			{
+				GameData.isSitting = false;
+				GameData.isPlaying = false;
+				gui.UpdateUserChipsInfo();
+				GameData.user_inGameBalance = 0;
+				GameData.user_inGameBaseBalance = 0;
+				UpdateBalanceInMasterServer();
+				gui.ChangeSitButtongTexture();
+				gui.gameTableMsg.text = "Take a Seat To Play";
+				gui.gameTableMsg.Commit();
+			}
+			break;
+		default:
+			PokerManager.instance.ProcessGameMessage(key, sender, ob);
+			break;
+		}
+	}
+
+	// A private message from another player: its "key" says what it is.
+	public void FireMessageProcessor(string msg)
+	{
+		JObject ob = (JObject)JSON.Parse(msg);
+		string key = ob["key"].ToString().Split('"')[1];
+		if (key == "invite")
+			GUIManager.instance.ShowInvitation(ob["name"].ToString().Split('"')[1] + " invites you to play at the table", ob["room"].ToString().Split('"')[1]);
+		else
+			ProcessTableMessage(key, ob);
+	}
+
+	// A message to the room: a chat line ("mtype") is shown, anything else is the table's.
+	public void FirePublicMessageProcessor(string msg)
+	{
+		JObject ob = (JObject)JSON.Parse(msg);
+		if (ob["mtype"] != null)
+			GUIManager.instance.ShowMessage(ob);
+		else
+			FireMessageProcessor(msg);
+	}
+	// This player's move, once a turn; every client plays it (PokerManager).
+	public void SendGameMove(string turn, string amount)
+	{
+		if (!canSendMove || !GameData.hasGameStarted)
+			return;
+		canSendMove = false;
+		GUIManager.instance.controllBox.SetActive(false);
+		JSONClass m = Message("move");
+		m.Add("turn", turn);
+		m.Add("amount", amount);
+		SendToRoom(m);
+	}
+
+	// Whose turn it is and what he may do, for those at the table who are not in the hand.
+	public void SendTimerStartMsgToSpec(string userID)
+	{
+		JSONClass m = Message("timer");
+		m.Add("id", userID);
+		m.Add("turns", PokerManager.instance.TurnData());
+		SendToRoom(m);
+	}
+
+	// A message of the game to the room, with these fields.
+	internal void SendGameMessage(string key, JSONClass fields)
+	{
+		fields.Add("sender", GameData.user_id);
+		fields.Add("key", key);
+		SendToRoom(fields);
+	}
+	// Invites a friend (userID) to this room; name is the inviting player's.
+	public void SendInvitation(string name, string userID, string roomAddress)
+	{
+		JSONClass jc = new JSONClass();
+		jc.Add("sender", GameData.user_id);
+		jc.Add("key", "invite");
+		jc.Add("name", name);
+		jc.Add("room", roomAddress);
+		WarpClient.GetInstance().sendPrivateChat(userID, jc.ToString());
+	}
+	// A chat line to everyone in the room.
+	public void SendMessage(JSONClass msg)
+	{
+		WarpClient.GetInstance().SendChat(msg.ToString());
+	}
 }

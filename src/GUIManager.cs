@@ -2492,10 +2492,12 @@ public class GUIManager : tk2dUIBaseDemoController
         mainSequence.AppendCallback(() =>
         {
             // The local player's cards flown from the dealer are hidden again at the end, since
-            // their own hand is shown in cardGroup instead. If the local player is not among the
-            // ids, userTrans stays null here.
-            userTrans.FindChild("c1").gameObject.SetActive(false);
-            userTrans.FindChild("c2").gameObject.SetActive(false);
+            // their own hand is shown in cardGroup instead; one who is not dealt in has none.
+            if (userTrans != null)
+            {
+                userTrans.FindChild("c1").gameObject.SetActive(false);
+                userTrans.FindChild("c2").gameObject.SetActive(false);
+            }
 
             callback();
         });
@@ -3162,7 +3164,7 @@ public class GUIManager : tk2dUIBaseDemoController
         jc.Add("mtype",MessageType.LogMsg.ToString());
         jc.Add("chat",theMsg);
         JObject j = JSON.Parse(jc.ToString());
-        
+        ShowMessage(j);
     }
     
     #region GUI RELATED

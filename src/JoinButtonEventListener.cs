@@ -35,8 +35,8 @@ public class JoinButtonEventListener : MonoBehaviour {
 				return;
 			}
 			GUIManager.instance.to_lobbyBtnF();
-			GUIManager.instance.WindowFriendsInvitation.SetActive(false);
 		}
+		GUIManager.instance.WindowFriendsInvitation.SetActive(false);
 		AppWarpManager.instance.ConnectToRoom(roomAddress);
 	}
 }

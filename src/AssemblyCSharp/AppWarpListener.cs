@@ -517,7 +517,7 @@ namespace AssemblyCSharp
 						GameData.isUserAdmin = true;
 						GameData.admin_id = GameData.user_id;
 						//add own
-						GUIManager.instance.AddPlayerToTable(p);
+						GUIManager.instance.IEAddPlayerToTable(p);
 					} else {
 						
 						//sending admin info request
@@ -549,7 +549,7 @@ namespace AssemblyCSharp
 								c2.Add ("chips", GameData.user_inGameBalance.ToString());
 								WarpClient.GetInstance().sendPrivateChat(u,c2.ToString());
 							} else {
-								GUIManager.instance.AddPlayerToTable(p);
+								GUIManager.instance.IEAddPlayerToTable(p);
 							}
 						}
 					}
@@ -675,6 +675,9 @@ namespace AssemblyCSharp
 						PokerManager.instance.RemovePokerPlayer(username);
 					}
 					EventManager.instance.MakeLeftUserEntry(username);
+					if(GameData.admin_id == username){
+						AppWarpManager.instance.FindNewAdmin();
+					}
 				}
 				
 			}
