@@ -87,6 +87,7 @@ public class FriendsTests : IDisposable
 		c.AddRoomRequestListener(DispatchProxy.Create<RoomRequestListener, Heard>());
 		friends.Add(c);
 		c.Connect(id);
+		RunUntil(() => c.GetConnectionState() == 2);
 		c.SetCustomUserData(id, "{\"name\":\"" + id + "\",\"fblog\":\"1\",\"url\":\"\",\"chips\":\"0\"}");
 		if (!atTable)
 			return "";

@@ -105,6 +105,8 @@ namespace WarpStandIn
 					return;
 				} catch (ObjectDisposedException) {
 					return;
+				} catch (InvalidOperationException) {
+					return;
 				}
 				Conn c = new Conn { tcp = tcp, writer = WarpWire.Writer(tcp.GetStream()) };
 				lock (gate) {
