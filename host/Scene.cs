@@ -53,8 +53,8 @@ public static class Scene
 		{ "PlayerProfile", new[] { "tk2dUIItem", "Collider", "UserDataViewer" } },
 	};
 
-	// The prefabs that the code instantiates, by field: made at the root, where no window shows
-	// them, and named so that a copy is "PlayerProfile(Clone)".
+	// The prefabs that the code instantiates, by field: kept under an inactive object, as assets
+	// that never wake, and named so that a copy is "PlayerProfile(Clone)".
 	static readonly Dictionary<string, string> prefabOf = new Dictionary<string, string> {
 		{ "playerTemplate", "PlayerProfile" }, { "dummyseat", "DummySeat" },
 	};
@@ -175,7 +175,9 @@ public static class Scene
 		if (prefabOf.TryGetValue(name, out prefab))
 		{
 			name = prefab;
-			parent = null;
+			if (!byName.ContainsKey("Prefabs"))
+				Make("Prefabs", null).SetActive(false);
+			parent = byName["Prefabs"].transform;
 		}
 		if (element || !byName.TryGetValue(name, out g))
 		{

@@ -3041,7 +3041,9 @@ public class GUIManager : tk2dUIBaseDemoController
         string bestH = j["bestH"].ToString().Split('"')[1];
         string wonamount = j["amount"].ToString().Split('"')[1];
         
-        CompareForBestHand(bestH);
+        // Only this player's own winning hands count for his best hand.
+        if (id == GameData.user_id)
+            CompareForBestHand(bestH);
         string[] cards = bestH.Split(' ');
         int[] allcards = new int[]{-1,-1,-1,-1,-1};
         // Index 0 of the best-hand string is skipped, and up to five card indexes are collected;

@@ -114,7 +114,7 @@ public class PokerManager : MonoBehaviour
 	// shuffled deck; the game of the room is stopped first, in case an earlier admin left it running.
 	void Deal()
 	{
-		if (!GameData.isUserAdmin || GameData.hasGameStarted || !AdminSeated())
+		if (!counting || !GameData.isUserAdmin || GameData.hasGameStarted || !AdminSeated())
 		{
 			counting = false;
 			return;
@@ -178,6 +178,7 @@ public class PokerManager : MonoBehaviour
 	void StartHand(JObject ob)
 	{
 		GUIManager gui = GUIManager.instance;
+		StopCoroutine("DealAfterCountDown");
 		counting = false;
 		string[] ids = Field(ob, "players").TrimEnd('#').Split('#');
 		string[] chips = Field(ob, "chips").TrimEnd('#').Split('#');
@@ -202,16 +203,19 @@ public class PokerManager : MonoBehaviour
 		gui.ClearAllNotification();
 		foreach (Player p in players)
 			ShowPlayer(p, "null", "$0");
+		int mine = GameData.thisPokerPlayerID;
 		gui.DistributeCardsFromDealer(Field(ob, "players"), () =>
 		{
-			if (GameData.isPlaying)
+			if (new_poker_game != game || !GameData.hasGameStarted)
+				return;
+			if (mine >= 0)
 			{
-				Player me = players[GameData.thisPokerPlayerID];
+				Player me = players[mine];
 				gui.ShowUserCard(me.playingCard1.cardNum + me.playingCard1.cardType, me.playingCard2.cardNum + me.playingCard2.cardType);
 			}
 			// The admin starts the room's game with the first turn; the dealer sits before the
 			// small blind (heads-up the small blind deals).
-			if (GameData.isUserAdmin && new_poker_game == game && GameData.hasGameStarted)
+			if (GameData.isUserAdmin)
 			{
 				JSONClass data = new JSONClass();
 				data.Add("turns", TurnData());

@@ -20,6 +20,11 @@ public static class Game
 		Environment.SetEnvironmentVariable("APP42_DATA", Path.Combine(Dir, "App42"));
 		Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Dir, "prefs.json"));
 		PlayerPrefs.Reload();
+		// The table's state that an earlier test left behind.
+		GameData.admin_id = string.Empty;
+		GameData.roomPlayers.Clear();
+		GameData.hasGameStarted = GameData.isReady = false;
+		GameData.user_inGameBalance = GameData.user_inGameBaseBalance = 0;
 		Scene.BuildGame();
 	}
 
