@@ -3013,12 +3013,12 @@ public class GUIManager : tk2dUIBaseDemoController
             string[] d1cards = GameData.user_bestCard.Split(' ');
             string[] lucard=thisHand.Split(' ');
 
-            // bestH is split into two hole cards and three board cards to build each Hand; a
-            // larger HandValue means a better hand.
-            string handx = d1cards[0] + " " + d1cards[1];
-            string handy = lucard[0] + " " + lucard[1];
-            string boardx = d1cards[2] + " " + d1cards[3] + " " + d1cards[4];
-            string boardy = lucard[2] + " " + lucard[3] + " " + lucard[4];
+            // bestH is split into two hole cards and three board cards to build each Hand, after
+            // its empty first piece; a larger HandValue means a better hand.
+            string handx = d1cards[1] + " " + d1cards[2];
+            string handy = lucard[1] + " " + lucard[2];
+            string boardx = d1cards[3] + " " + d1cards[4] + " " + d1cards[5];
+            string boardy = lucard[3] + " " + lucard[4] + " " + lucard[5];
             Hand h1 = new Hand(handx, boardx);
             Hand h2 = new Hand(handy, boardy);
             if (h1.HandValue < h2.HandValue)

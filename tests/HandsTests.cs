@@ -204,4 +204,18 @@ public class HandsTests
 		Assert.Empty(Engine.exceptions);
 		server.Stop();
 	}
+
+	// The best hand kept is the better of the two on all five cards: here only the last kicker
+	// differs, and a worse hand afterwards does not replace it.
+	[Fact]
+	public void TheBestHandKeptIsDecidedOnAllFiveCards()
+	{
+		Game.Start();
+		GameData.user_id = "me";
+		GameData.user_bestCard = " ah kd qc jh 8s";
+		foreach (string h in new[] { " ah kd qc jh 9s", " ah kd qc 10h 9s" })
+			Gui.AnimateWinningHand("{\"id\":\"me\",\"amount\":\"10\",\"descrip\":\"High card (Ace)\",\"bestH\":\"" + h + "\"}");
+		Assert.Equal(" ah kd qc jh 9s", GameData.user_bestCard);
+		Assert.Empty(Engine.exceptions);
+	}
 }

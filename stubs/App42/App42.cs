@@ -22,23 +22,14 @@ namespace com.shephertz.app42.paas.sdk.csharp
 	/// <summary>Its Message is JSON: httpErrorCode, appErrorCode, message and details.</summary>
 	public class App42Exception : Exception
 	{
-		int httpErrorCode, appErrorCode;
-
-		public App42Exception(string message, int httpErrorCode, int appErrorCode) : base(message)
-		{
-			this.httpErrorCode = httpErrorCode;
-			this.appErrorCode = appErrorCode;
-		}
-
-		public int GetHttpErrorCode() { return httpErrorCode; }
-		public int GetAppErrorCode() { return appErrorCode; }
+		public App42Exception(string message) : base(message) { }
 
 		internal static App42Exception NotFound(string details)
 		{
 			var json = new JsonObject {
 				["httpErrorCode"] = "404", ["appErrorCode"] = "2601",
 				["message"] = "Not Found", ["details"] = details };
-			return new App42Exception(json.ToJsonString(), 404, 2601);
+			return new App42Exception(json.ToJsonString());
 		}
 	}
 

@@ -175,14 +175,6 @@ namespace com.shephertz.app42.gaming.multiplayer.client
 		public void GetAllRooms() { Send(Op(WarpCommand.ALL_ROOMS)); }
 		public void GetOnlineUsers() { Send(Op(WarpCommand.ONLINE_USERS)); }
 
-		// Rooms that hold from minUsers to maxUsers users, answered by onGetMatchedRoomsDone.
-		public void GetRoomsInRange(int minUsers, int maxUsers)
-		{
-			JsonObject m = Op(WarpCommand.ROOMS_IN_RANGE);
-			m["min"] = minUsers;
-			m["max"] = maxUsers;
-			Send(m);
-		}
 
 		public void GetLiveRoomInfo(string roomId) { Send(RoomOp(WarpCommand.LIVE_ROOM, roomId)); }
 
@@ -260,14 +252,6 @@ namespace com.shephertz.app42.gaming.multiplayer.client
 		public void SendUpdatePeers(byte[] update)
 		{
 			JsonObject m = Op(WarpCommand.UPDATE);
-			m["data"] = Convert.ToBase64String(update);
-			Send(m);
-		}
-
-		public void sendPrivateUpdate(string toUser, byte[] update)
-		{
-			JsonObject m = Op(WarpCommand.PRIVATE_UPDATE);
-			m["to"] = toUser;
 			m["data"] = Convert.ToBase64String(update);
 			Send(m);
 		}
@@ -423,10 +407,6 @@ namespace com.shephertz.app42.gaming.multiplayer.client
 				foreach (ZoneRequestListener l in zoneListeners.ToArray())
 					l.onGetAllRoomsDone(new AllRoomsEvent(result, WarpWire.Strings(m["ids"])));
 				break;
-			case WarpCommand.ROOMS_IN_RANGE:
-				foreach (ZoneRequestListener l in zoneListeners.ToArray())
-					l.onGetMatchedRoomsDone(new MatchedRoomsEvent(result, m["rooms"].AsArray().Select(Room).ToArray()));
-				break;
 			case WarpCommand.ONLINE_USERS:
 				foreach (ZoneRequestListener l in zoneListeners.ToArray())
 					l.onGetOnlineUsersDone(new AllUsersEvent(WarpWire.Strings(m["users"])));
@@ -489,15 +469,6 @@ namespace com.shephertz.app42.gaming.multiplayer.client
 				} else {
 					foreach (NotifyListener l in notifyListeners.ToArray())
 						l.onUpdatePeersReceived(new UpdateEvent(Convert.FromBase64String((string)m["data"])));
-				}
-				break;
-			case WarpCommand.PRIVATE_UPDATE:
-				if (sender == null) {
-					foreach (UpdateRequestListener l in updateListeners.ToArray())
-						l.onSendPrivateUpdateDone(result);
-				} else {
-					foreach (NotifyListener l in notifyListeners.ToArray())
-						l.onPrivateUpdateReceived(sender, Convert.FromBase64String((string)m["data"]), false);
 				}
 				break;
 

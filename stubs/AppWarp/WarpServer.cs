@@ -302,10 +302,6 @@ namespace WarpStandIn
 			case WarpCommand.ALL_ROOMS:
 				reply["ids"] = WarpWire.Strings(rooms.Select(x => x.id));
 				break;
-			case WarpCommand.ROOMS_IN_RANGE:
-				int min = (int)m["min"], max = (int)m["max"];
-				reply["rooms"] = new JsonArray(rooms.Where(x => x.users.Count >= min && x.users.Count <= max).Select(x => (JsonNode)RoomJson(x)).ToArray());
-				break;
 			case WarpCommand.ONLINE_USERS:
 				reply["users"] = WarpWire.Strings(users.Keys);
 				break;
@@ -410,7 +406,6 @@ namespace WarpStandIn
 				Notify(u.room == null ? LobbySubscribers() : u.room.subscribers, said);
 				break;
 			case WarpCommand.PRIVATE_CHAT:
-			case WarpCommand.PRIVATE_UPDATE:
 				if (!users.TryGetValue((string)m["to"], out other) || other.conn == null) {
 					reply["result"] = WarpResponseResultCode.RESOURCE_NOT_FOUND;
 					break;

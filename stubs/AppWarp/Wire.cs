@@ -16,13 +16,13 @@ namespace com.shephertz.app42.gaming.multiplayer.client.command
 		// requests (and their answers)
 		public const string CONNECT = "connect", RECOVER = "recover", DISCONNECT = "disconnect";
 		public const string JOIN_LOBBY = "joinLobby", SUBSCRIBE_LOBBY = "subscribeLobby", UNSUBSCRIBE_LOBBY = "unsubscribeLobby";
-		public const string CREATE_ROOM = "createRoom", DELETE_ROOM = "deleteRoom", ALL_ROOMS = "allRooms", ROOMS_IN_RANGE = "roomsInRange";
+		public const string CREATE_ROOM = "createRoom", DELETE_ROOM = "deleteRoom", ALL_ROOMS = "allRooms";
 		public const string ONLINE_USERS = "onlineUsers", LIVE_USER = "liveUser", SET_USER_DATA = "setUserData", LIVE_ROOM = "liveRoom";
 		public const string JOIN_ROOM = "joinRoom", JOIN_ROOM_PROPERTIES = "joinRoomProperties", JOIN_ROOM_RANGE = "joinRoomRange";
 		public const string LEAVE_ROOM = "leaveRoom", SUBSCRIBE_ROOM = "subscribeRoom", UNSUBSCRIBE_ROOM = "unsubscribeRoom";
-		public const string CHAT = "chat", PRIVATE_CHAT = "privateChat", UPDATE = "update", PRIVATE_UPDATE = "privateUpdate";
+		public const string CHAT = "chat", PRIVATE_CHAT = "privateChat", UPDATE = "update";
 		public const string START_GAME = "startGame", MOVE = "move", STOP_GAME = "stopGame";
-		// notices (CHAT, PRIVATE_CHAT, UPDATE, PRIVATE_UPDATE and MOVE are notices too, with a "sender")
+		// notices (CHAT, PRIVATE_CHAT, UPDATE and MOVE are notices too, with a "sender")
 		public const string ROOM_CREATED = "roomCreated", ROOM_DESTROYED = "roomDestroyed";
 		public const string USER_JOINED_ROOM = "userJoinedRoom", USER_LEFT_ROOM = "userLeftRoom";
 		public const string USER_JOINED_LOBBY = "userJoinedLobby", USER_LEFT_LOBBY = "userLeftLobby";
