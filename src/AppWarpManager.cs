@@ -310,8 +310,6 @@ public class AppWarpManager : MonoBehaviour
 					UpdateBalanceInMasterServer();
 				}
 			}
-			else if (sender == GameData.user_id)
-				gui.ShowLogMessage("The seat is taken");
 			break;
 		case "stand":
 			RoomPlayer leaving = GameData.roomPlayers.Find(x => x.id == sender);

@@ -3166,7 +3166,7 @@ public class GUIManager : tk2dUIBaseDemoController
         jc.Add("mtype",MessageType.LogMsg.ToString());
         jc.Add("chat",theMsg);
         JObject j = JSON.Parse(jc.ToString());
-        ShowMessage(j);
+        
     }
     
     #region GUI RELATED

@@ -23,7 +23,7 @@ public static class Game
 		// The table's state that an earlier test left behind.
 		GameData.admin_id = string.Empty;
 		GameData.roomPlayers.Clear();
-		GameData.hasGameStarted = GameData.isReady = false;
+		GameData.hasGameStarted = GameData.isReady = GameData.isSitting = GameData.isPlaying = false;
 		GameData.user_inGameBalance = GameData.user_inGameBaseBalance = 0;
 		Scene.BuildGame();
 	}

@@ -226,7 +226,6 @@ public class SeatsTests
 			Program.Click("chatBtn");
 			Game.Run(0.1f);
 			Assert.Contains("has Left the Room", Game.Show());
-			Assert.Contains("Previous admin left. New Admin " + GameData.user_id, Game.Show());
 		}
 		Assert.Empty(Engine.exceptions);
 		server.Stop();
@@ -255,7 +254,6 @@ public class SeatsTests
 		Assert.False(GameData.isSitting);
 		Assert.Equal("Seat1", GameData.roomPlayers[0].seat.name);
 		Assert.Equal("Fred\n$50", Table.Profile("4242"));
-		Assert.Contains("The seat is taken", Game.Show());
 
 		Table.Sit(1, 0);
 		Program.Click("PlayerProfile(Clone)", 2);

@@ -658,7 +658,7 @@ namespace AssemblyCSharp
 			}
 			else {
 				
-				if(eventObj.getId().Equals(GameData.joinedRoomInfo.roomID))
+				if(eventObj.getId().Equals(GameData.joinedRoomAdd))
 				{
 					foreach(RoomPlayer s in GameData.roomPlayers) {
 						if(s.id.Equals(username)){
