@@ -263,4 +263,23 @@ public class SeatsTests
 		Assert.Empty(Engine.exceptions);
 		server.Stop();
 	}
+
+	// Another player leaves while this one's own leave is under way: his notice still comes, after
+	// the table's room info is gone.
+	[Fact]
+	public void APlayerLeavingAsIGoToTheLobbyIsNoError()
+	{
+		WarpStandIn.WarpServer server = Table.AtTable();
+		string room = GameData.joinedRoomAdd;
+		WarpClient other = new WarpClient();
+		other.Connect("4343");
+		other.JoinRoom(room);
+		Table.Wait(1);
+		Program.Click("to_lobbyBtn");
+		other.LeaveRoom(room);
+		Table.Wait(1);
+		Assert.StartsWith("[WindowMainMenu]", Game.Show());
+		Assert.Empty(Engine.exceptions);
+		server.Stop();
+	}
 }
