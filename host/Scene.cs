@@ -31,13 +31,16 @@ public static class Scene
 		new[] { "countDownText", "countDownSlide" }, new[] { "inviteBtn", "WindowGameTable" }, new[] { "ct_box_", "controllBox" }, new[] { "ofct_box_", "ofct_box" },
 	};
 
+	// A row of the table lists (all tables, friends' tables).
+	static readonly string[] tableRow = { "RoomName:tk2dTextMesh", "Players:tk2dTextMesh", "Blind:tk2dTextMesh", "MinMax:tk2dTextMesh",
+		"JoinButton:tk2dUIItem,Collider,JoinButtonEventListener" };
+
 	// Children that the code finds by name under an object of the scene.
 	static readonly Dictionary<string, string[]> childrenOf = new Dictionary<string, string[]> {
 		{ "winnerPack", new[] { "winner", "NewParticle" } },
 		{ "totalpot_text", new[] { "bg:tk2dSprite", "bg/Sprite2:tk2dSprite" } },
 		{ "Seat", new[] { "Sit Button:tk2dUIItem,Collider,SitButtonEventListener", "ChipPositionPointer", "ChipPositionPointer/C2P", "DealerPositionPointer:Renderer" } },
-		{ "template", new[] { "RoomName:tk2dTextMesh", "Players:tk2dTextMesh", "Blind:tk2dTextMesh", "MinMax:tk2dTextMesh", "JoinButton:tk2dUIItem,Collider,JoinButtonEventListener" } },
-		{ "f_template", new[] { "RoomName:tk2dTextMesh", "Players:tk2dTextMesh", "Blind:tk2dTextMesh", "MinMax:tk2dTextMesh", "JoinButton:tk2dUIItem,Collider,JoinButtonEventListener" } },
+		{ "template", tableRow }, { "f_template", tableRow },
 		{ "playwithFrnds_OnF_Template", new[] { "ProPic:Renderer", "Name:tk2dTextMesh", "JoinButton:tk2dUIItem,Collider,JoinFrndRoomBtnEventListener", "JoinButton/ButtonGraphic:tk2dSlicedSprite", "JoinButton/ButtonGraphic/Text:tk2dTextMesh" } },
 		{ "playwithFrnds_OffF_Template", new[] { "ProPic:Renderer", "Name:tk2dTextMesh", "PingButton:tk2dUIItem,Collider,PingButtonEventListener" } },
 		{ "of_template", new[] { "ProPic:Renderer", "Name:tk2dTextMesh", "InviteButton:tk2dUIItem,Collider,InviteButtonEventListener" } },
@@ -147,7 +150,7 @@ public static class Scene
 				Array a = Array.CreateInstance(t.GetElementType(), n);
 				Transform holder = ((GameObject)Object(f.Name, typeof(GameObject), ParentFor(f.Name, c))).transform;
 				for (int i = 0; i < n; i++)
-					{
+				{
 					a.SetValue(Object(f.Name.StartsWith("seats") ? "Seat" + (i + 1) : f.Name + i, t.GetElementType(), holder, true), i);
 					if (f.Name.StartsWith("seats")) holder.GetChild(i).localPosition = new Vector3(i + 1, 0, 0);
 				}

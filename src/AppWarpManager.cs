@@ -127,6 +127,7 @@ public class AppWarpManager : MonoBehaviour
 		WarpClient.GetInstance().LeaveRoom(GameData.joinedRoomAdd);
 		GameData.joinedRoomAdd = string.Empty;
 	}
+
 	// Asks the server about every Facebook friend (a friend is online when it knows his id); the
 	// listener fills the friends' lists with the last answer, and with no friends they fill at once.
 	public void GetFacebookFrndsStatus()

@@ -148,18 +148,25 @@ public class SeatsTests
 {
 	static GUIManager Gui { get { return Engine.Objects.Find(g => g.name == "GUIManager").GetComponent<GUIManager>(); } }
 
+	// The peer comes to a table and sits at Seat2; then this player joins it and learns of him.
+	static Peer SeatedPeerFirst()
+	{
+		Peer peer = Peer.AtTable();
+		peer.Do("click Sit Button 2", "wait 1", "click buyin_okBtn");
+		peer.WaitFor("N and B");
+		Program.Click("btn_mainmenu_play");
+		Table.RunUntil(() => GameData.roomPlayers.Count == 1 && GameData.admin_id != "");
+		return peer;
+	}
+
 	// The peer is at the table first and sits; the player who comes after learns the admin and
 	// the seat, tries a buy-in above his balance, sits, and the two chat.
 	[Fact]
 	public void PlayersAtATableSeeTheSameSeatsAndChat()
 	{
 		WarpStandIn.WarpServer server = StartTests.GuestInMainMenu();
-		using (Peer peer = Peer.AtTable())
+		using (Peer peer = SeatedPeerFirst())
 		{
-			peer.Do("click Sit Button 2", "wait 1", "click buyin_okBtn");
-			peer.WaitFor("N and B");
-			Program.Click("btn_mainmenu_play");
-			Table.RunUntil(() => GameData.roomPlayers.Count == 1 && GameData.admin_id != "");
 			string name = SystemInfo.deviceName;
 			RoomPlayer other = GameData.roomPlayers[0];
 			Assert.Equal(other.id, GameData.admin_id);
@@ -203,12 +210,8 @@ public class SeatsTests
 	public void StandingUpAndLeavingFreeTheSeats()
 	{
 		WarpStandIn.WarpServer server = StartTests.GuestInMainMenu();
-		using (Peer peer = Peer.AtTable())
+		using (Peer peer = SeatedPeerFirst())
 		{
-			peer.Do("click Sit Button 2", "wait 1", "click buyin_okBtn");
-			peer.WaitFor("N and B");
-			Program.Click("btn_mainmenu_play");
-			Table.RunUntil(() => GameData.roomPlayers.Count == 1 && GameData.admin_id != "");
 			Table.Sit(1, 0);
 			Table.RunUntil(() => GameData.roomPlayers.Count == 2);
 			Program.Click("backMenuBtn");

@@ -136,12 +136,7 @@ namespace com.shephertz.app42.gaming.multiplayer.client
 		void Read(TcpClient s, StreamReader reader)
 		{
 			while (true) {
-				JsonObject m = null;
-				try {
-					m = WarpWire.Read(reader);
-				} catch (IOException) {
-				} catch (ObjectDisposedException) {
-				}
+				JsonObject m = WarpWire.Read(reader);
 				lock (inbox) {
 					if (s != socket)
 						return;
@@ -174,7 +169,6 @@ namespace com.shephertz.app42.gaming.multiplayer.client
 
 		public void GetAllRooms() { Send(Op(WarpCommand.ALL_ROOMS)); }
 		public void GetOnlineUsers() { Send(Op(WarpCommand.ONLINE_USERS)); }
-
 
 		public void GetLiveRoomInfo(string roomId) { Send(RoomOp(WarpCommand.LIVE_ROOM, roomId)); }
 

@@ -124,12 +124,7 @@ namespace WarpStandIn
 		{
 			StreamReader reader = WarpWire.Reader(c.tcp.GetStream());
 			while (true) {
-				JsonObject m = null;
-				try {
-					m = WarpWire.Read(reader);
-				} catch (IOException) {
-				} catch (ObjectDisposedException) {
-				}
+				JsonObject m = WarpWire.Read(reader);
 				lock (gate) {
 					if (m == null) {
 						Dropped(c);

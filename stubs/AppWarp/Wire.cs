@@ -65,10 +65,17 @@ namespace com.shephertz.app42.gaming.multiplayer.client.message
 			}
 		}
 
-		// null at the end of the stream.
+		// null at the end of the stream, or when the connection is broken or closed.
 		public static JsonObject Read(StreamReader r)
 		{
-			string line = r.ReadLine();
+			string line;
+			try {
+				line = r.ReadLine();
+			} catch (IOException) {
+				return null;
+			} catch (ObjectDisposedException) {
+				return null;
+			}
 			return line == null ? null : JsonNode.Parse(line).AsObject();
 		}
 

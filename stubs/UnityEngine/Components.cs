@@ -32,11 +32,10 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool mute, loop, playOnAwake;
-		public float volume = 1;
+		public bool loop;
 		public void Play() { PlayOneShot(clip); }
 		public void Stop() { }
-		public void PlayOneShot(AudioClip c) { if (!mute && c != null) Console.WriteLine("[sound] " + c.name); }
+		public void PlayOneShot(AudioClip c) { if (c != null) Console.WriteLine("[sound] " + c.name); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]

@@ -29,10 +29,10 @@ namespace UnityEngine
 		public static void Destroy(Object o) { Destroy(o, 0f); }
 		public static void Destroy(Object o, float t) { if ((object)o != null) Engine.Destroy(o, t); }
 
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
+		public static Object Instantiate(Object original) { return Engine.Clone(original); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object copy = Engine.Clone(original, null);
+			Object copy = Engine.Clone(original);
 			Transform t = copy is GameObject ? ((GameObject)copy).transform : ((Component)copy).transform;
 			t.position = position;
 			t.rotation = rotation;
@@ -100,16 +100,6 @@ namespace UnityEngine
 			Engine.Added(c);
 			return c;
 		}
-		public void SendMessage(string method) { SendMessage(method, null); }
-		public void SendMessage(string method, object value)
-		{
-			foreach (Component c in components.ToArray())
-			{
-				MethodInfo m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if (m != null) m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { value });
-			}
-		}
-		public static GameObject Find(string name) { return Engine.Find(name); }
 	}
 
 	public class Component : Object
@@ -119,7 +109,6 @@ namespace UnityEngine
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() where T : class { return gameObject.GetComponentInChildren<T>(); }
-		public void SendMessage(string method, object value) { gameObject.SendMessage(method, value); }
 	}
 
 	public class Behaviour : Component
@@ -174,7 +163,6 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -197,7 +185,6 @@ namespace UnityEngine
 			if (worldPositionStays) position = world;
 			Engine.ActiveChanged(gameObject, was);
 		}
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int i) { return children[i]; }
 		public Transform Find(string n)
 		{

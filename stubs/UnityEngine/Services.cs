@@ -48,9 +48,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static bool isDebugBuild = true;
-		public static bool quiet;
-		public static void Log(object m) { if (!quiet) Console.WriteLine("[log] " + m); }
-		public static void LogWarning(object m) { if (!quiet) Console.WriteLine("[warning] " + m); }
+		public static void Log(object m) { Console.WriteLine("[log] " + m); }
+		public static void LogWarning(object m) { Console.WriteLine("[warning] " + m); }
 		public static void LogError(object m) { Console.WriteLine("[error] " + m); }
 	}
 

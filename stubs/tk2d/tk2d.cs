@@ -8,7 +8,6 @@ using UnityEngine;
 public class tk2dUIItem : MonoBehaviour
 {
 	public event Action OnDown, OnUp, OnClick, OnRelease;
-	public event Action<tk2dUIItem> OnClickUIItem;
 
 	// A press as the touch would make it: down, up, click, release.
 	public void SimulateClick()
@@ -16,7 +15,6 @@ public class tk2dUIItem : MonoBehaviour
 		if (OnDown != null) OnDown();
 		if (OnUp != null) OnUp();
 		if (OnClick != null) OnClick();
-		if (OnClickUIItem != null) OnClickUIItem(this);
 		if (OnRelease != null) OnRelease();
 	}
 }
@@ -24,7 +22,6 @@ public class tk2dUIItem : MonoBehaviour
 public class tk2dTextMesh : MonoBehaviour
 {
 	public string text = "";
-	public Color color = Color.white;
 	public void Commit() { }
 }
 
