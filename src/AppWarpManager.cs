@@ -152,6 +152,7 @@ public class AppWarpManager : MonoBehaviour
 	{
 		WarpClient.GetInstance().GetLiveUserInfo(userID);
 	}
+
 	public void RequestForTablePlayerInfo()
 	{
 		listen.requesting4SingleRoomInfo = true;
@@ -163,7 +164,12 @@ public class AppWarpManager : MonoBehaviour
 	// the server took them.
 	JSONClass Message(string key)
 	{
-		JSONClass m = new JSONClass();
+		return Stamp(new JSONClass(), key);
+	}
+
+	// Adds the sender and the key to a message's fields.
+	JSONClass Stamp(JSONClass m, string key)
+	{
 		m.Add("sender", GameData.user_id);
 		m.Add("key", key);
 		return m;
@@ -179,7 +185,7 @@ public class AppWarpManager : MonoBehaviour
 		WarpClient.GetInstance().SendUpdatePeers(bytes);
 	}
 
-	static string Field(JObject ob, string key)
+	internal static string Field(JObject ob, string key)
 	{
 		return ob[key].ToString().Split('"')[1];
 	}
@@ -278,9 +284,7 @@ public class AppWarpManager : MonoBehaviour
 				SendTimerStartMsgToSpec(PokerManager.instance.ActiveName());
 			if (gui.occupied_seats.ContainsKey(GameData.user_id))
 			{
-				JSONClass m = MyData();
-				m.Add("sender", GameData.user_id);
-				m.Add("key", "info=");
+				JSONClass m = Stamp(MyData(), "info=");
 				m.Add("seat", gui.occupied_seats[GameData.user_id].name);
 				WarpClient.GetInstance().sendPrivateChat(sender, m.ToString());
 			}
@@ -343,9 +347,9 @@ public class AppWarpManager : MonoBehaviour
 	public void FireMessageProcessor(string msg)
 	{
 		JObject ob = (JObject)JSON.Parse(msg);
-		string key = ob["key"].ToString().Split('"')[1];
+		string key = Field(ob, "key");
 		if (key == "invite")
-			GUIManager.instance.ShowInvitation(ob["name"].ToString().Split('"')[1] + " invites you to play at the table", ob["room"].ToString().Split('"')[1]);
+			GUIManager.instance.ShowInvitation(Field(ob, "name") + " invites you to play at the table", Field(ob, "room"));
 		else
 			ProcessTableMessage(key, ob);
 	}
@@ -359,6 +363,7 @@ public class AppWarpManager : MonoBehaviour
 		else
 			FireMessageProcessor(msg);
 	}
+
 	// This player's move, once a turn; every client plays it (PokerManager).
 	public void SendGameMove(string turn, string amount)
 	{
@@ -384,20 +389,18 @@ public class AppWarpManager : MonoBehaviour
 	// A message of the game to the room, with these fields.
 	internal void SendGameMessage(string key, JSONClass fields)
 	{
-		fields.Add("sender", GameData.user_id);
-		fields.Add("key", key);
-		SendToRoom(fields);
+		SendToRoom(Stamp(fields, key));
 	}
+
 	// Invites a friend (userID) to this room; name is the inviting player's.
 	public void SendInvitation(string name, string userID, string roomAddress)
 	{
-		JSONClass jc = new JSONClass();
-		jc.Add("sender", GameData.user_id);
-		jc.Add("key", "invite");
+		JSONClass jc = Message("invite");
 		jc.Add("name", name);
 		jc.Add("room", roomAddress);
 		WarpClient.GetInstance().sendPrivateChat(userID, jc.ToString());
 	}
+
 	// A chat line to everyone in the room.
 	public void SendMessage(JSONClass msg)
 	{

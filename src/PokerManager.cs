@@ -69,11 +69,6 @@ public class PokerManager : MonoBehaviour
 		return GUIManager.instance.occupied_seats.ContainsKey(GameData.admin_id);
 	}
 
-	static string Field(JObject ob, string key)
-	{
-		return ob[key].ToString().Split('"')[1];
-	}
-
 	// The admin's countdown to the next hand, shown on every client.
 	public void CountDownStart()
 	{
@@ -160,17 +155,17 @@ public class PokerManager : MonoBehaviour
 		switch (key)
 		{
 		case "countdown":
-			GUIManager.instance.StartCountDown(int.Parse(Field(ob, "sec")));
+			GUIManager.instance.StartCountDown(int.Parse(AppWarpManager.Field(ob, "sec")));
 			break;
 		case "deal":
 			StartHand(ob);
 			break;
 		case "move":
-			ApplyMove(sender, Field(ob, "turn"), Field(ob, "amount"));
+			ApplyMove(sender, AppWarpManager.Field(ob, "turn"), AppWarpManager.Field(ob, "amount"));
 			break;
 		case "timer":
 			if (!GameData.isPlaying)
-				GUIManager.instance.StartNextPlayerCounter(Field(ob, "id"), Field(ob, "turns"));
+				GUIManager.instance.StartNextPlayerCounter(AppWarpManager.Field(ob, "id"), AppWarpManager.Field(ob, "turns"));
 			break;
 		}
 	}
@@ -180,9 +175,9 @@ public class PokerManager : MonoBehaviour
 		GUIManager gui = GUIManager.instance;
 		StopCoroutine("DealAfterCountDown");
 		counting = false;
-		string[] ids = Field(ob, "players").TrimEnd('#').Split('#');
-		string[] chips = Field(ob, "chips").TrimEnd('#').Split('#');
-		string[] cardText = Field(ob, "cards").TrimEnd('#').Split('#');
+		string[] ids = AppWarpManager.Field(ob, "players").TrimEnd('#').Split('#');
+		string[] chips = AppWarpManager.Field(ob, "chips").TrimEnd('#').Split('#');
+		string[] cardText = AppWarpManager.Field(ob, "cards").TrimEnd('#').Split('#');
 		int[] cards = Array.ConvertAll(cardText, int.Parse);
 		Poker game = new_poker_game = new Poker();
 		new_poker_game.OnHandOver += HandOver;
@@ -196,7 +191,7 @@ public class PokerManager : MonoBehaviour
 			if (ids[i] == GameData.user_id)
 				GameData.thisPokerPlayerID = i;
 		}
-		new_poker_game.InitializeGame(players, long.Parse(Field(ob, "blind")), cards);
+		new_poker_game.InitializeGame(players, long.Parse(AppWarpManager.Field(ob, "blind")), cards);
 		GameData.hasGameStarted = true;
 		GameData.isPlaying = GameData.thisPokerPlayerID >= 0;
 		gui.Reset();
@@ -204,7 +199,7 @@ public class PokerManager : MonoBehaviour
 		foreach (Player p in players)
 			ShowPlayer(p, "null", "$0");
 		int mine = GameData.thisPokerPlayerID;
-		gui.DistributeCardsFromDealer(Field(ob, "players"), () =>
+		gui.DistributeCardsFromDealer(AppWarpManager.Field(ob, "players"), () =>
 		{
 			if (new_poker_game != game || !GameData.hasGameStarted)
 				return;
@@ -272,10 +267,7 @@ public class PokerManager : MonoBehaviour
 		if (!InHand(sender, out p) || new_poker_game.activePlayerID != p.id)
 			return;
 		long before = p.currentChips;
-		Dictionary<string, string> data = new Dictionary<string, string>();
-		data.Add(Poker.KEY_TURN, turn);
-		data.Add(Poker.KEY_AMMOUNT, amount);
-		p.PlayerInput(data);
+		Play(p, turn, amount);
 		if (turn == Poker.TURN_BET && p.turnMsg.StartsWith("Raised"))
 			turn = Poker.TURN_RAISE;
 		GUIManager gui = GUIManager.instance;
@@ -291,6 +283,15 @@ public class PokerManager : MonoBehaviour
 				PassTurn();
 		}
 		EndHandIfOver();
+	}
+
+	// The engine plays the move for the player.
+	static void Play(Player p, string turn, string amount)
+	{
+		Dictionary<string, string> data = new Dictionary<string, string>();
+		data.Add(Poker.KEY_TURN, turn);
+		data.Add(Poker.KEY_AMMOUNT, amount);
+		p.PlayerInput(data);
 	}
 
 	void PassTurn()
@@ -355,11 +356,11 @@ public class PokerManager : MonoBehaviour
 		foreach (string pot in msg.Split(new[] { '#' }, StringSplitOptions.RemoveEmptyEntries))
 		{
 			JObject o = JSON.Parse(pot);
-			long amount = long.Parse(Field(o, "amount"));
+			long amount = long.Parse(AppWarpManager.Field(o, "amount"));
 			foreach (Player p in game.player)
-				if (p.name == Field(o, "id"))
+				if (p.name == AppWarpManager.Field(o, "id"))
 					p.currentChips += amount;
-			if (Field(o, "id") == GameData.user_id)
+			if (AppWarpManager.Field(o, "id") == GameData.user_id)
 			{
 				won = true;
 				if (amount > GameData.user_maxHandWonAmount)
@@ -423,10 +424,7 @@ public class PokerManager : MonoBehaviour
 		Poker game = new_poker_game;
 		if (game.activePlayerID == p.id)
 		{
-			Dictionary<string, string> data = new Dictionary<string, string>();
-			data.Add(Poker.KEY_TURN, Poker.TURN_FOLD);
-			data.Add(Poker.KEY_AMMOUNT, "0");
-			p.PlayerInput(data);
+			Play(p, Poker.TURN_FOLD, "0");
 			EndHandIfOver();
 			bool mine = GameData.roomPlayers.Exists(x => x.id == userID) ? userID == GameData.user_id : GameData.isUserAdmin;
 			if (GameData.hasGameStarted && mine)
