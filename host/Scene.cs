@@ -190,7 +190,9 @@ public static class Scene
 				g.AddComponent<Collider>();
 				GameObject graphic = Make("ButtonGraphic", g.transform);
 				graphic.AddComponent<tk2dSlicedSprite>();
-				graphic.AddComponent<ButtonHoverEffect>().uiItem = g.AddComponent<tk2dUIItem>();
+				tk2dUIItem item = g.AddComponent<tk2dUIItem>();
+				// The control box's buttons keep the sprite that ChangeButtonState gives them.
+				if (!name.StartsWith("ct_box_")) graphic.AddComponent<ButtonHoverEffect>().uiItem = item;
 			}
 			string[] kids;
 			if (childrenOf.TryGetValue(name.StartsWith("Seat") ? "Seat" : name, out kids))

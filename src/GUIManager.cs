@@ -1359,7 +1359,7 @@ public class GUIManager : tk2dUIBaseDemoController
     {  
         if(pre_timer)
         {
-            pre_timer.transform.FindChild("ProgressBars").GetComponent<RectProgressBar>().StopProBar();
+            StartCoroutine(pre_timer.transform.FindChild("ProgressBars").GetComponent<RectProgressBar>().StopProBar());
             pre_timer.SetActive(false);
             pre_timer=null;
         }       
@@ -1485,7 +1485,7 @@ public class GUIManager : tk2dUIBaseDemoController
     {
         if(pre_timer)
         {
-            pre_timer.transform.FindChild("ProgressBars").GetComponent<RectProgressBar>().StopProBar();
+            StartCoroutine(pre_timer.transform.FindChild("ProgressBars").GetComponent<RectProgressBar>().StopProBar());
             pre_timer=null;
         }
 
@@ -1905,7 +1905,7 @@ public class GUIManager : tk2dUIBaseDemoController
 	{
 		while(turnCountBreakSwitch)
 			yield return new WaitForSeconds(0.5f);
-		pre_timer.transform.FindChild("ProgressBars").GetComponent<RectProgressBar>().StopProBar();
+		StartCoroutine(pre_timer.transform.FindChild("ProgressBars").GetComponent<RectProgressBar>().StopProBar());
 		pre_timer.gameObject.SetActive(false);
 	}
     public void OnTimerEnd()
@@ -2084,7 +2084,7 @@ public class GUIManager : tk2dUIBaseDemoController
                 if (pre_timer)
                 {
                     pre_timer.gameObject.SetActive(false);
-                    pre_timer.transform.FindChild("ProgressBars").GetComponent<RectProgressBar>().StopProBar();
+                    StartCoroutine(pre_timer.transform.FindChild("ProgressBars").GetComponent<RectProgressBar>().StopProBar());
                     
                     pre_timer.transform.FindChild("ProgressBars").GetComponent<RectProgressBar>().OnTimerDone -= OnTimerEnd;
                 }

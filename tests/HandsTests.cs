@@ -163,6 +163,92 @@ public class HandsTests
 		server.Stop();
 	}
 
+	// The small blind raises with the slider: the first tap opens it, the second sends the amount
+	// it shows, and both tables show his bet.
+	[Fact]
+	public void ARaiseWithTheSliderReachesEveryTable()
+	{
+		WarpStandIn.WarpServer server = Table.AtTable();
+		using (Peer peer = AtTable(0)[0])
+		{
+			Deal(AcesKings + Board);
+			Program.Click("ct_box_betraiseBtn");
+			Program.Command("scroll ct_box_scroll 0.5");
+			string amount = Gui.ct_box_betamountText.text;
+			Program.Click("ct_box_betraiseBtn");
+			Assert.False(Gui.controllBox.activeSelf);
+			Assert.Contains("ct_box_callText: \"Call $" + amount + "\"", peer.WaitFor("C2P: \"$" + amount + "\""));
+			Table.RunUntil(() => Game.Show().Contains("C2P: \"$" + amount + "\""));
+			Assert.Contains("C2P: \"$" + amount + "\"", Game.Show());
+		}
+		Assert.Empty(Engine.exceptions);
+		server.Stop();
+	}
+
+	// This player comes to a hand under way and sits: its timer stops with the room's game, and
+	// in the next hand, with all-ins and calls, the turn reaches every player on his own client
+	// up to the showdown.
+	[Fact]
+	public void APlayerWhoSatMidHandGetsHisTurns()
+	{
+		WarpStandIn.WarpServer server = StartTests.GuestInMainMenu();
+		List<Peer> peers = new List<Peer> { Peer.AtTable() };
+		try
+		{
+			peers[0].Do("click Sit Button 1", "click buyin_okBtn");
+			peers.Add(Peer.AtTable());
+			peers[1].WaitUntil(x => Peer.Count(x, "N and B") == 1);
+			peers[1].Do("click Sit Button 1", "click buyin_okBtn");
+			Peer first = Turn(peers);
+			Program.Click("btn_mainmenu_play");
+			Table.RunUntil(() => GameData.roomPlayers.Count == 2);
+			Table.Sit(1, 1);
+			// The timers' bars fill while the turn runs, and stand still once the room's game stops.
+			System.Func<float[]> bars = () => GameData.roomPlayers.ConvertAll(p => p.profileTmp.transform.Find("Timer/ProgressBars/Bar").localScale.x).ToArray();
+			float[] scales = bars();
+			Table.Wait(0.5f);
+			Assert.NotEqual(scales, bars());
+			first.Do("click ct_box_foldBtn");
+			Table.RunUntil(() => Gui.totalpot_text.text == "Starting A New Game");
+			scales = bars();
+			Table.Wait(0.5f);
+			Assert.Equal(scales, bars());
+
+			Table.RunUntil(() => GameData.hasGameStarted);
+			bool mine = false;
+			while (GameData.hasGameStarted)
+			{
+				Peer p = Turn(peers);
+				if (p != null)
+					p.Do("click ct_box_allinBtn");
+				else if (GameData.hasGameStarted)
+				{
+					Assert.True(Gui.controllBox.activeSelf);
+					mine = true;
+					Program.Click("ct_box_callBtn");
+				}
+				Table.Wait(1);
+			}
+			Assert.True(mine);
+			Assert.Contains(" won ", Chat());
+		}
+		finally
+		{
+			peers.ForEach(p => p.Dispose());
+		}
+		Assert.Empty(Engine.exceptions);
+		server.Stop();
+	}
+
+	// The peer whose control box is up, or none when it is this player's or the hand is over.
+	static Peer Turn(List<Peer> peers)
+	{
+		Peer turn = null;
+		Table.RunUntil(() => Gui.controllBox.activeSelf || !GameData.hasGameStarted && GameData.isSitting
+			|| (turn = peers.Find(p => p.Show().Contains("[controllBox]"))) != null);
+		return turn;
+	}
+
 	// The big blind queues check/fold on the offline box; when the small blind has called, his
 	// check is played for him and the flop comes.
 	[Fact]
