@@ -271,6 +271,12 @@ public class AppWarpManager : MonoBehaviour
 				m.Add("admin", GameData.user_id);
 				WarpClient.GetInstance().sendPrivateChat(sender, m.ToString());
 			}
+			// Two who came to an empty table at once: every client picks the same admin.
+			else if (GameData.admin_id == string.Empty && sender != GameData.user_id && !listen.setAdminMutually)
+			{
+				listen.setAdminMutually = true;
+				WarpClient.GetInstance().GetLiveRoomInfo(GameData.joinedRoomAdd);
+			}
 			break;
 		case "admin=":
 			bool was = GameData.isUserAdmin;

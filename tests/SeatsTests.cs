@@ -204,6 +204,33 @@ public class SeatsTests
 		server.Stop();
 	}
 
+	// Two come to one empty table at the same moment: exactly one of them is the admin on both
+	// clients, and once both sit a hand is dealt.
+	[Fact]
+	public void TwoWhoComeToAnEmptyTableAtOnceAgreeOnItsAdmin()
+	{
+		WarpStandIn.WarpServer server = StartTests.GuestInMainMenu();
+		using (Peer peer = new Peer())
+		{
+			peer.Do("click btn_mainmenu_alltables", "wait 0.5", "click btn_gametable_refresh", "wait 1");
+			Program.Click("btn_mainmenu_alltables");
+			Game.Run(0.5f);
+			Program.Click("btn_gametable_refresh");
+			peer.WaitFor("Table 1");
+			peer.Do("click JoinButton");
+			Program.Click("JoinButton");
+			Table.RunUntil(() => GameData.admin_id != string.Empty && GameData.roomPlayers.Count == 0);
+			Table.Wait(1);
+			Assert.NotEqual(GameData.isUserAdmin, peer.Show().Contains("gui label: ADMIN"));
+			Table.Sit(1, 0);
+			peer.Do("click Sit Button 1", "click buyin_okBtn");
+			Table.RunUntil(() => GameData.hasGameStarted);
+			Assert.True(GameData.hasGameStarted);
+		}
+		Assert.Empty(Engine.exceptions);
+		server.Stop();
+	}
+
 	// Standing up frees the seat on every client and leaves the stack in the balance; when the
 	// admin leaves, the other player becomes admin.
 	[Fact]

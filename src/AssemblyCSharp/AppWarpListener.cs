@@ -460,6 +460,8 @@ namespace AssemblyCSharp
 						} else {
 							GameData.isUserAdmin = false;
 						}
+						// Told to the room too, for a player who missed the question and so picks none.
+						AppWarpManager.instance.SendNewAdminInfo(GameData.admin_id);
 						break;
 					}
 				}
