@@ -109,6 +109,8 @@ namespace WarpStandIn
 					return;
 				}
 				Conn c = new Conn { tcp = tcp, writer = WarpWire.Writer(tcp.GetStream()) };
+				// Taken before Stop can close the connection.
+				StreamReader reader = WarpWire.Reader(tcp.GetStream());
 				lock (gate) {
 					if (stopped) {
 						tcp.Close();
@@ -116,13 +118,12 @@ namespace WarpStandIn
 					}
 					conns.Add(c);
 				}
-				new Thread(() => Serve(c)) { IsBackground = true, Name = "WarpServer connection" }.Start();
+				new Thread(() => Serve(c, reader)) { IsBackground = true, Name = "WarpServer connection" }.Start();
 			}
 		}
 
-		void Serve(Conn c)
+		void Serve(Conn c, StreamReader reader)
 		{
-			StreamReader reader = WarpWire.Reader(c.tcp.GetStream());
 			while (true) {
 				JsonObject m = WarpWire.Read(reader);
 				lock (gate) {
