@@ -213,9 +213,7 @@ public class SeatsTests
 		using (Peer peer = new Peer())
 		{
 			peer.Do("click btn_mainmenu_alltables", "wait 0.5", "click btn_gametable_refresh", "wait 1");
-			Program.Click("btn_mainmenu_alltables");
-			Game.Run(0.5f);
-			Program.Click("btn_gametable_refresh");
+			TablesTests.RefreshedList();
 			peer.WaitFor("Table 1");
 			peer.Do("click JoinButton");
 			Program.Click("JoinButton");

@@ -32,7 +32,7 @@ public class TablesTests
 		return rows;
 	}
 
-	static List<JoinButtonEventListener> RefreshedList()
+	internal static List<JoinButtonEventListener> RefreshedList()
 	{
 		Program.Click("btn_mainmenu_alltables");
 		Game.Run(0.5f);
