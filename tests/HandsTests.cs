@@ -177,7 +177,8 @@ public class HandsTests
 			string amount = Gui.ct_box_betamountText.text;
 			Program.Click("ct_box_betraiseBtn");
 			Assert.False(Gui.controllBox.activeSelf);
-			Assert.Contains("ct_box_callText: \"Call $" + amount + "\"", peer.WaitFor("C2P: \"$" + amount + "\""));
+			// The bet is shown when the move comes, the peer's call once the turn is passed to him.
+			Assert.Contains("C2P: \"$" + amount + "\"", peer.WaitFor("ct_box_callText: \"Call $" + amount + "\""));
 			Table.RunUntil(() => Game.Show().Contains("C2P: \"$" + amount + "\""));
 			Assert.Contains("C2P: \"$" + amount + "\"", Game.Show());
 		}
