@@ -20,7 +20,7 @@ public class PokerTest : MonoBehaviour {
 	}
 	
 	public void EventResponse(string m){
-
+		Debug.Log(m);
 	}
 	// Update is called once per frame
 	void Update () {

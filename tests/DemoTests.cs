@@ -115,9 +115,16 @@ public class DemoTests
 	[Fact]
 	public void TheEventsExampleRaisesItsEventAtStart()
 	{
-		Load("events");
-		Game.Run(0.1f);
-		Assert.Equal(3, Engine.Objects.Find(g => g.name == "PokerTest").GetComponent<PokerTest>().sss.Count);
+		System.IO.TextWriter console = Console.Out;
+		System.IO.StringWriter printed = new System.IO.StringWriter();
+		Console.SetOut(printed);
+		try
+		{
+			Load("events");
+			Game.Run(0.1f);
+		}
+		finally { Console.SetOut(console); }
+		Assert.Single(Regex.Matches(printed.ToString(), "^\\[log\\] LOL\r?$", RegexOptions.Multiline));
 		Assert.Empty(Engine.exceptions);
 	}
 
