@@ -10,6 +10,7 @@ public class FBManager : MonoBehaviour
 {
     public static FBManager instance;
     private bool canEnter = true;
+    private int profileTries = 0;
     internal static Dictionary<string, string> profile = null;
     internal static List<object> friends = null;
     internal static List<string> myFriendsId = new List<string>();
@@ -100,6 +101,7 @@ public class FBManager : MonoBehaviour
             return;
 
         canEnter = false;
+        profileTries = 0;
         FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", Facebook.HttpMethod.GET, APICallback);        
         ConnectionJob.instance.AddJob(ConnectionJob.fbinfoJob);
         LoadPicture(Util.GetPictureURL("me", 128, 128), MyPictureCallback);
@@ -121,6 +123,8 @@ public class FBManager : MonoBehaviour
         myFriends.Clear();
 
         var dict = Json.Deserialize(r.Text) as Dictionary<string, object>;
+        if (dict == null || !dict.ContainsKey("data"))
+            return;
         friends = (List<object>)dict["data"];
         
         if (friends.Count < 1)
@@ -152,8 +156,14 @@ public class FBManager : MonoBehaviour
         if (result.Error != null)
         {
             Debug.LogError(result.Error);
-            // Let's just try again
-            FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", Facebook.HttpMethod.GET, APICallback);
+            // Let's just try again, three times; then the job ends with the no-internet message
+            if (++profileTries <= 3)
+            {
+                FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", Facebook.HttpMethod.GET, APICallback);
+                return;
+            }
+            ConnectionJob.instance.RemoveJob(ConnectionJob.fbinfoJob);
+            GUIManager.instance.ShowVersionMismatchDialogue("No Internet Connection Found!");
             return;
         }
 

@@ -1860,7 +1860,7 @@ public class GUIManager : tk2dUIBaseDemoController
             GameObject g = null;
             for (int i = 0; i < seats_array.Length; i++)
             {
-                if(seats_array[i].name==sitname)
+                if(seats_array[i] != null && seats_array[i].name==sitname)
                 {
                     g = seats_array[i];
                     break;
@@ -2774,7 +2774,7 @@ public class GUIManager : tk2dUIBaseDemoController
         GameObject foundit=null;
         for (int i = 0; i < seats_array.Length; i++)
         {
-            if (seats_array[i].name == seatNo)
+            if (seats_array[i] != null && seats_array[i].name == seatNo)
             {
                 foundit = seats_array[i];
                 break;
@@ -3276,9 +3276,8 @@ public class GUIManager : tk2dUIBaseDemoController
 
     public void ReturnToMainMenu()
     {
-        // This condition is true for every window, since no window can be both the main menu and
-        // the login window, so the reset below always runs.
-        if (!ReferenceEquals(currWindow, WindowMainMenu) || !ReferenceEquals(currWindow,WindowLogin))
+        // The reset below runs away from the main menu and the login window, and after a logout.
+        if (logoutHit || (!ReferenceEquals(currWindow, WindowMainMenu) && !ReferenceEquals(currWindow,WindowLogin)))
         {
             if(!logoutHit)
             instance.GoToMainMenu();
@@ -3298,7 +3297,7 @@ public class GUIManager : tk2dUIBaseDemoController
             // the flag is then cleared for the next time.
             if (!logoutHit)
             {
-                instance.ResetSeats();
+                StartCoroutine(instance.ResetSeats());
                 DeactivateAllWindow();
                 instance.Reset();
                 PokerManager.instance.Reset(false);
@@ -3496,7 +3495,7 @@ public class GUIManager : tk2dUIBaseDemoController
         // two decimals. Example: 2 345 678 shows as $2.35M.
         if (num < 1000000)
         {
-            return "$" + num.ToString("#,#");
+            return "$" + num.ToString("#,0");
         }
         else if (num < 1000000000)
         {

@@ -47,12 +47,11 @@ public class RectProgressBar : MonoBehaviour {
 	//Make a pair list bars, pivotPoint
 	public void Initialize(){
 		totalLength = 0;
+		Bars.Clear();
 		for(int i = 0; i < bars.Count; i ++){
 			// pivotPoints must have at least as many entries as bars, matched by index.
 			Bar asingleBar = new Bar(bars[i], pivotPoints[i]);
 			
-			// Bars is not cleared here, so calling Initialize twice keeps the old entries and the
-			// run would walk the bars twice.
 			Bars.Add(asingleBar);
 
 			totalLength += asingleBar.GetLength();

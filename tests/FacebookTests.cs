@@ -23,7 +23,7 @@ public class FacebookTests : IDisposable
 		Environment.SetEnvironmentVariable("FB_USER", null);
 		Environment.SetEnvironmentVariable("WARP_SERVER", "127.0.0.1:" + server.Start(0));
 		Game.Start();
-		today = "" + now.Day + now.Month + now.Year;
+		today = now.Day.ToString("00") + now.Month.ToString("00") + now.Year;
 		startDay = now.Day + "-" + now.Month + "-" + now.Year;
 	}
 

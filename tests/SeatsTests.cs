@@ -292,6 +292,27 @@ public class SeatsTests
 		server.Stop();
 	}
 
+	// The connection drops at the table: the seats are cleared and the main menu comes back. A
+	// return to the menu while the login window shows leaves the player there.
+	[Fact]
+	public void ALostConnectionAtTheTableClearsTheSeatsButNotTheLoginWindow()
+	{
+		WarpStandIn.WarpServer server = Table.AtTable();
+		Table.Sit(1, 0);
+		WarpClient.GetInstance().Disconnect();
+		Table.RunUntil(() => Game.Show().StartsWith("[WindowMainMenu]") && GameData.isConnectedToServer);
+		Assert.Null(Engine.Objects.Find(g => g.name == "PlayerProfile(Clone)"));
+
+		Program.Click("btn_mainmenu_settings");
+		Program.Click("btn_mainmenu_logout");
+		Table.Wait(1);
+		Gui.ReturnToMainMenu();
+		Table.Wait(1);
+		Assert.StartsWith("[WindowLogin]", Game.Show());
+		Assert.Empty(Engine.exceptions);
+		server.Stop();
+	}
+
 	// Another player leaves while this one's own leave is under way: his notice still comes, after
 	// the table's room info is gone.
 	[Fact]
