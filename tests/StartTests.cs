@@ -55,10 +55,12 @@ public class StartTests
 		Assert.Empty(Engine.exceptions);
 	}
 
-	// An older server version lets the player on; no version document (2601) asks for the update;
+	// An older server version lets the player on, also one whose part has two digits (1.0.20 is
+	// older than 1.1.5); no version document (2601) asks for the update;
 	// storage that fails without an app error code (its folder is a file) means no internet.
 	[Theory]
 	[InlineData("[{\"docId\":\"version\",\"doc\":{\"v_android\":\"1.0.9\"}}]", null)]
+	[InlineData("[{\"docId\":\"version\",\"doc\":{\"v_android\":\"1.0.20\"}}]", null)]
 	[InlineData("[]", "Please download the latest update!")]
 	[InlineData(null, "No Internet Connection Found!")]
 	public void TheVersionAnswerDecidesWhetherThePlayerGoesOn(string doc, string message)

@@ -28,14 +28,13 @@ namespace AssemblyCSharp
 			var comingVersion = jSonData[keyValueForCheck].ToString().Split('"')[1].Split('.');
 			var localVersion = verValue.Split('.');
 
-			// Weights 100, 10 and 1 treat the second and third parts as single digits, so "1.2.3"
-			// gives 123.
-			int comingVersionInt = int.Parse(comingVersion[0])*100 + int.Parse(comingVersion[1])*10 + int.Parse(comingVersion[2]);
-			int localVersionInt = int.Parse(localVersion[0])*100 + int.Parse(localVersion[1])*10 + int.Parse(localVersion[2]);
+			// The parts compare in order, each as a whole number, so "1.10.0" is newer than "1.9.9".
+			Version comingVersionNo = new Version(int.Parse(comingVersion[0]), int.Parse(comingVersion[1]), int.Parse(comingVersion[2]));
+			Version localVersionNo = new Version(int.Parse(localVersion[0]), int.Parse(localVersion[1]), int.Parse(localVersion[2]));
 
 			// An equal or older server version passes, and only then are Facebook logins checked
 			// against the database.
-			if (comingVersionInt <= localVersionInt)
+			if (comingVersionNo <= localVersionNo)
 			{
 				ConnectionJob.instance.RemoveJob(ConnectionJob.versionJob);
 				
