@@ -68,6 +68,25 @@ public class TablesTests
 		server.Stop();
 	}
 
+	// The zone has no room left: the list empties and its job ends.
+	[Fact]
+	public void TheRefreshButtonEmptiesTheListOfAnEmptyZone()
+	{
+		WarpStandIn.WarpServer server = StartTests.GuestInMainMenu();
+		WarpClient other = new WarpClient();
+		other.Connect("Other");
+		RefreshedList();
+		foreach (RoomInfo room in GameData.room_infos)
+			other.DeleteRoom(room.roomID);
+		Game.Run(1);
+		Program.Click("btn_gametable_refresh");
+		RunUntil(() => !Game.Show().Contains("[ConnectionJob]"));
+		Assert.Empty(Rows());
+		Assert.DoesNotContain("[ConnectionJob]", Game.Show());
+		Assert.Empty(Engine.exceptions);
+		server.Stop();
+	}
+
 	[Fact]
 	public void TheHoldemWindowJoinsTheTableOfItsStakesAndSize()
 	{

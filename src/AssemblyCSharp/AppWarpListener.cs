@@ -230,7 +230,15 @@ namespace AssemblyCSharp
 			no_of_roominfo_collected = 0;
 			GameData.room_infos.Clear();
             ConnectionJob.instance.AddJob(ConnectionJob.liveRoomInfoJob);
-			WarpClient.GetInstance().GetLiveRoomInfo(GameData.room_ids[no_of_roominfo_collected]);
+			if(no_of_roominfo_collected < GameData.room_count) {
+				WarpClient.GetInstance().GetLiveRoomInfo(GameData.room_ids[no_of_roominfo_collected]);
+			} else {
+				GUIManager.instance.UpdateAllTable();
+				ConnectionJob.instance.RemoveJob(ConnectionJob.liveRoomInfoJob);
+				if(GameData.onFrndsTableWindow){
+					GUIManager.instance.CheckForFriends();
+				}
+			}
 		}
 		
 		public void onCreateRoomDone(RoomEvent eventObj) {
