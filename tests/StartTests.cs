@@ -80,6 +80,18 @@ public class StartTests
 		Assert.Empty(Engine.exceptions);
 	}
 
+	// A return to the main menu from the login window leaves the player there, not logged in.
+	[Fact]
+	public void TheListenersReturnToTheMainMenuKeepsTheLoginWindow()
+	{
+		Game.Start();
+		Game.Run(1);
+		new AssemblyCSharp.AppWarpListener().ReturnToMainMenu();
+		Game.Run(1);
+		Assert.StartsWith("[WindowLogin]", Game.Show());
+		Assert.Empty(Engine.exceptions);
+	}
+
 	[Fact]
 	public void GuestPlayReachesAConnectedMainMenu()
 	{

@@ -128,7 +128,7 @@ namespace AssemblyCSharp
 		}
 		
 		public void ReturnToMainMenu() {
-			if(GUIManager.instance.currWindow!=GUIManager.instance.WindowMainMenu || GUIManager.instance.currWindow!=GUIManager.instance.WindowLogin){
+			if(GUIManager.instance.currWindow!=GUIManager.instance.WindowMainMenu && GUIManager.instance.currWindow!=GUIManager.instance.WindowLogin){
 				GUIManager.instance.GoToMainMenu();
 				GameData.joinedRoomAdd = string.Empty;
 				GameData.joinedRoomInfo = null;
