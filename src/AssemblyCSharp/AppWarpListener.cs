@@ -249,7 +249,7 @@ namespace AssemblyCSharp
 		}
 
         public void onGetOnlineUsersDone(AllUsersEvent eventObj) {
-			Log("onGetOnlineUsersDone : "+eventObj.getUserNames()[0]);
+			Log("onGetOnlineUsersDone : "+(eventObj.getUserNames() != null && eventObj.getUserNames().Length > 0 ? eventObj.getUserNames()[0] : string.Empty));
 		}
 		
 		public void onGetLiveUserInfoDone(LiveUserInfoEvent eventObj) {
