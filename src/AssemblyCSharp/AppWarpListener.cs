@@ -128,7 +128,7 @@ namespace AssemblyCSharp
 		}
 		
 		public void ReturnToMainMenu() {
-			if(GUIManager.instance.currWindow!=GUIManager.instance.WindowMainMenu || GUIManager.instance.currWindow!=GUIManager.instance.WindowLogin){
+			if(GUIManager.instance.currWindow!=GUIManager.instance.WindowMainMenu && GUIManager.instance.currWindow!=GUIManager.instance.WindowLogin){
 				GUIManager.instance.GoToMainMenu();
 				GameData.joinedRoomAdd = string.Empty;
 				GameData.joinedRoomInfo = null;
@@ -230,7 +230,15 @@ namespace AssemblyCSharp
 			no_of_roominfo_collected = 0;
 			GameData.room_infos.Clear();
             ConnectionJob.instance.AddJob(ConnectionJob.liveRoomInfoJob);
-			WarpClient.GetInstance().GetLiveRoomInfo(GameData.room_ids[no_of_roominfo_collected]);
+			if(no_of_roominfo_collected < GameData.room_count) {
+				WarpClient.GetInstance().GetLiveRoomInfo(GameData.room_ids[no_of_roominfo_collected]);
+			} else {
+				GUIManager.instance.UpdateAllTable();
+				ConnectionJob.instance.RemoveJob(ConnectionJob.liveRoomInfoJob);
+				if(GameData.onFrndsTableWindow){
+					GUIManager.instance.CheckForFriends();
+				}
+			}
 		}
 		
 		public void onCreateRoomDone(RoomEvent eventObj) {
@@ -241,7 +249,7 @@ namespace AssemblyCSharp
 		}
 
         public void onGetOnlineUsersDone(AllUsersEvent eventObj) {
-			Log("onGetOnlineUsersDone : "+eventObj.getUserNames()[0]);
+			Log("onGetOnlineUsersDone : "+(eventObj.getUserNames() != null && eventObj.getUserNames().Length > 0 ? eventObj.getUserNames()[0] : string.Empty));
 		}
 		
 		public void onGetLiveUserInfoDone(LiveUserInfoEvent eventObj) {
