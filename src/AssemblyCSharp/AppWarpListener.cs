@@ -144,7 +144,7 @@ namespace AssemblyCSharp
 				
 				GameData.thisPokerPlayerID = -1;
 				
-				GUIManager.instance.ResetSeats();
+				GUIManager.instance.StartCoroutine(GUIManager.instance.ResetSeats());
 				GUIManager.instance.DeactivateAllWindow();
 				GUIManager.instance.Reset();
 				
@@ -382,7 +382,7 @@ namespace AssemblyCSharp
 				GameData.user_inGameBalance = 0;
 				GameData.user_inGameBaseBalance = 0;
 				GUIManager.instance.Reset();
-				GUIManager.instance.ResetSeats();
+				GUIManager.instance.StartCoroutine(GUIManager.instance.ResetSeats());
 				
 
 			} else if(eventObj.getResult() == WarpResponseResultCode.RESOURCE_NOT_FOUND){
@@ -660,7 +660,7 @@ namespace AssemblyCSharp
 				GameData.hasGameStarted = false;
 				GameData.thisPokerPlayerID = -1;
 				
-				GUIManager.instance.ResetSeats();
+				GUIManager.instance.StartCoroutine(GUIManager.instance.ResetSeats());
 				
 				GUIManager.instance.Reset();
 				
