@@ -153,6 +153,12 @@ public class PokerRulesTests
 		Play(g, "ALLIN", "ALLIN", "ALLIN");
 		Assert.Equal(900, g.player[2].currentChips);
 		Assert.Equal(Won("p1", 150, "Two pair, Aces and Kings", "as ks ah kd 9h") + Won("p0", 100, "Pair of Threes", "3h ah kd 9h 3s"), result);
+
+		// A call that matches the largest other stack counts as all-in, so when the last seat then
+		// folds the board is dealt out and the hand shown down.
+		g = Deal(20, new long[] { 1000, 2000, 500 }, "as ks 2c 7d 3h 8h ah kd 5c 9h 3s");
+		Play(g, "ALLIN", "CALL", "FOLD");
+		Assert.Equal(Won("p0", 60, "Two pair, Aces and Kings", "as ks ah kd 9h") + Won("p0", 1960, "Two pair, Aces and Kings", "as ks ah kd 9h"), result);
 	}
 
 	[Fact]

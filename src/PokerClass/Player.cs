@@ -186,8 +186,9 @@ namespace PokerClass
 				// Sorting in descending order puts the second-largest live total at [1]; matching
 				// it means nobody left can be made to add more. Throws if fewer than two players
 				// have not folded.
-				if(givenChips == totalChipsList[1]){
+				if(!isAllin && givenChips == totalChipsList[1]){
 					isAllin = true;
+					pokerGame.allInCount += 1;
 				}
 			} 
 			else if (data[Poker.KEY_TURN] == Poker.TURN_BET || data[Poker.KEY_TURN] == Poker.TURN_RAISE) {
