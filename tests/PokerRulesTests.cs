@@ -129,6 +129,12 @@ public class PokerRulesTests
 		Play(g, "CALL", "CHECK", "BET 20", "RAISE 5000");
 		Assert.Equal("Raised 980$", g.player[1].turnMsg);
 		Assert.True(g.player[1].isAllin);
+
+		// An all-in puts in no more than the other can match, also when the chips given this round
+		// make up the excess.
+		g = Deal(20, new long[] { 1000, 995 }, "as ks 2c 7d ah kd 5c 9h 3s");
+		Play(g, "ALLIN");
+		Assert.Equal(1995, g.totalPot + g.player[0].currentChips + g.player[1].currentChips);
 	}
 
 	[Fact]

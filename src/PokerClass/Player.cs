@@ -328,7 +328,7 @@ namespace PokerClass
 				totalChipsList.Reverse();
 				
 				//Read amount
-				if(currentChips > totalChipsList[1]){
+				if(currentChips + givenChips > totalChipsList[1]){
 					raise = totalChipsList[1];
 				}else{
 					raise = currentChips+givenChips;
