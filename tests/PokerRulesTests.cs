@@ -184,6 +184,11 @@ public class PokerRulesTests
 		// Facing an all-in that the stack covers, the only moves left are call and fold.
 		Play(g, "ALLIN");
 		Assert.Equal("call ", Can(g.player[0]));
+
+		// An all-in above the bet, made with the chips given this round, must still be called.
+		g = Deal(20, new long[] { 1000, 70 }, "as ks 2c 7d ah kd 5c 9h 3s");
+		Play(g, "RAISE 60", "ALLIN");
+		Assert.Equal("call ", Can(g.player[0]));
 	}
 
 	[Fact]

@@ -335,7 +335,7 @@ namespace PokerClass
 				}
 				
 				
-				if(pokerGame.currentBet <= currentChips) {
+				if(pokerGame.currentBet <= raise) {
 					pokerGame.currentBet = raise;
 					endindexsetter(id);
 				}
