@@ -120,6 +120,7 @@ public class PokerRulesTests
 		Assert.Equal(920, g.currentBet);
 		// Calling with a stack short of the bet puts the rest in and shows the hand down.
 		Play(g, "CALL");
+		Assert.Equal("Called With 920$", a.turnMsg);
 		Assert.True(a.isAllin);
 		Assert.Equal(0, a.currentChips);
 		Assert.Equal(Won("p0", 2000, "Two pair, Aces and Kings", "as ks ah kd 9h"), result);

@@ -132,7 +132,7 @@ namespace PokerClass
 				amount_to_meet = pokerGame.currentBet - givenChips;
 				if(amount_to_meet >= currentChips){
 					amount_to_meet = currentChips;
-					givenChips = currentChips;
+					givenChips += currentChips;
 				}else{
 					givenChips = pokerGame.currentBet;
 				}
