@@ -94,6 +94,14 @@ public class PokerRulesTests
 		Assert.Equal("0 1 2 3 0 1 0 1 0 1 0 1", Play(g, "CALL", "CALL", "FOLD", "ALLIN", "CALL", "CALL", "CHECK", "CHECK", "CHECK", "CHECK", "CHECK", "CHECK"));
 		Assert.Equal(new byte[] { 0, 1, 2 }, boards.ToArray());
 		Assert.Equal(Won("p0", 40, "Two pair, Aces and Kings", "as ks ah kd 9h") + Won("p0", 150, "Two pair, Aces and Kings", "as ks ah kd 9h"), result);
+
+		// However often a seat raises past a folded seat, the seat before it closes the round.
+		boards.Clear();
+		g = Deal(20, new long[] { 1000, 1000, 1000 }, "as ks 2c 7d 3h 8h ah kd 5c 9h 3s");
+		Play(g, "CALL", "CALL", "FOLD", "BET 0");
+		for (int i = 0; i < 7; i++)
+			Play(g, "RAISE 0", i < 6 ? "RAISE 0" : "CALL");
+		Assert.Equal(new byte[] { 0, 1 }, boards.ToArray());
 	}
 
 	[Fact]

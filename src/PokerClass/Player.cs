@@ -307,6 +307,7 @@ namespace PokerClass
 								
 				// The player before the raiser becomes the last to act, so everyone else gets to
 				// respond.
+				recursion_count = 0;
 				endindexsetter(id);   
 				
 			} 
@@ -337,6 +338,7 @@ namespace PokerClass
 				
 				if(pokerGame.currentBet <= raise) {
 					pokerGame.currentBet = raise;
+					recursion_count = 0;
 					endindexsetter(id);
 				}
 				
@@ -469,8 +471,8 @@ namespace PokerClass
 			}
 			else
 			{
-				// recursion_count is never reset, so after about 11 steps over the object's life
-				// the search stops and endIndex is left alone.
+				// recursion_count starts at 0 for each search, so past 11 seats that cannot act the
+				// search stops and endIndex is left alone.
 				if(recursion_count>11){return;}
 				endindexsetter(new_number);
 			}
