@@ -94,6 +94,14 @@ public class PokerRulesTests
 		Assert.Equal("0 1 2 3 0 1 0 1 0 1 0 1", Play(g, "CALL", "CALL", "FOLD", "ALLIN", "CALL", "CALL", "CHECK", "CHECK", "CHECK", "CHECK", "CHECK", "CHECK"));
 		Assert.Equal(new byte[] { 0, 1, 2 }, boards.ToArray());
 		Assert.Equal(Won("p0", 40, "Two pair, Aces and Kings", "as ks ah kd 9h") + Won("p0", 150, "Two pair, Aces and Kings", "as ks ah kd 9h"), result);
+
+		// However often a seat raises past a folded seat, the seat before it closes the round.
+		boards.Clear();
+		g = Deal(20, new long[] { 1000, 1000, 1000 }, "as ks 2c 7d 3h 8h ah kd 5c 9h 3s");
+		Play(g, "CALL", "CALL", "FOLD", "BET 0");
+		for (int i = 0; i < 7; i++)
+			Play(g, "RAISE 0", i < 6 ? "RAISE 0" : "CALL");
+		Assert.Equal(new byte[] { 0, 1 }, boards.ToArray());
 	}
 
 	[Fact]
@@ -120,6 +128,7 @@ public class PokerRulesTests
 		Assert.Equal(920, g.currentBet);
 		// Calling with a stack short of the bet puts the rest in and shows the hand down.
 		Play(g, "CALL");
+		Assert.Equal("Called With 920$", a.turnMsg);
 		Assert.True(a.isAllin);
 		Assert.Equal(0, a.currentChips);
 		Assert.Equal(Won("p0", 2000, "Two pair, Aces and Kings", "as ks ah kd 9h"), result);
@@ -129,6 +138,12 @@ public class PokerRulesTests
 		Play(g, "CALL", "CHECK", "BET 20", "RAISE 5000");
 		Assert.Equal("Raised 980$", g.player[1].turnMsg);
 		Assert.True(g.player[1].isAllin);
+
+		// An all-in puts in no more than the other can match, also when the chips given this round
+		// make up the excess.
+		g = Deal(20, new long[] { 1000, 995 }, "as ks 2c 7d ah kd 5c 9h 3s");
+		Play(g, "ALLIN");
+		Assert.Equal(1995, g.totalPot + g.player[0].currentChips + g.player[1].currentChips);
 	}
 
 	[Fact]
@@ -153,6 +168,12 @@ public class PokerRulesTests
 		Play(g, "ALLIN", "ALLIN", "ALLIN");
 		Assert.Equal(900, g.player[2].currentChips);
 		Assert.Equal(Won("p1", 150, "Two pair, Aces and Kings", "as ks ah kd 9h") + Won("p0", 100, "Pair of Threes", "3h ah kd 9h 3s"), result);
+
+		// A call that matches the largest other stack counts as all-in, so when the last seat then
+		// folds the board is dealt out and the hand shown down.
+		g = Deal(20, new long[] { 1000, 2000, 500 }, "as ks 2c 7d 3h 8h ah kd 5c 9h 3s");
+		Play(g, "ALLIN", "CALL", "FOLD");
+		Assert.Equal(Won("p0", 60, "Two pair, Aces and Kings", "as ks ah kd 9h") + Won("p0", 1960, "Two pair, Aces and Kings", "as ks ah kd 9h"), result);
 	}
 
 	[Fact]
@@ -171,6 +192,11 @@ public class PokerRulesTests
 		Assert.Equal("40-80", MinMax(g.player[1]));
 		// Facing an all-in that the stack covers, the only moves left are call and fold.
 		Play(g, "ALLIN");
+		Assert.Equal("call ", Can(g.player[0]));
+
+		// An all-in above the bet, made with the chips given this round, must still be called.
+		g = Deal(20, new long[] { 1000, 70 }, "as ks 2c 7d ah kd 5c 9h 3s");
+		Play(g, "RAISE 60", "ALLIN");
 		Assert.Equal("call ", Can(g.player[0]));
 	}
 

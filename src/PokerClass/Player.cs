@@ -132,7 +132,7 @@ namespace PokerClass
 				amount_to_meet = pokerGame.currentBet - givenChips;
 				if(amount_to_meet >= currentChips){
 					amount_to_meet = currentChips;
-					givenChips = currentChips;
+					givenChips += currentChips;
 				}else{
 					givenChips = pokerGame.currentBet;
 				}
@@ -186,8 +186,9 @@ namespace PokerClass
 				// Sorting in descending order puts the second-largest live total at [1]; matching
 				// it means nobody left can be made to add more. Throws if fewer than two players
 				// have not folded.
-				if(givenChips == totalChipsList[1]){
+				if(!isAllin && givenChips == totalChipsList[1]){
 					isAllin = true;
+					pokerGame.allInCount += 1;
 				}
 			} 
 			else if (data[Poker.KEY_TURN] == Poker.TURN_BET || data[Poker.KEY_TURN] == Poker.TURN_RAISE) {
@@ -306,6 +307,7 @@ namespace PokerClass
 								
 				// The player before the raiser becomes the last to act, so everyone else gets to
 				// respond.
+				recursion_count = 0;
 				endindexsetter(id);   
 				
 			} 
@@ -327,15 +329,16 @@ namespace PokerClass
 				totalChipsList.Reverse();
 				
 				//Read amount
-				if(currentChips > totalChipsList[1]){
+				if(currentChips + givenChips > totalChipsList[1]){
 					raise = totalChipsList[1];
 				}else{
 					raise = currentChips+givenChips;
 				}
 				
 				
-				if(pokerGame.currentBet <= currentChips) {
+				if(pokerGame.currentBet <= raise) {
 					pokerGame.currentBet = raise;
+					recursion_count = 0;
 					endindexsetter(id);
 				}
 				
@@ -468,8 +471,8 @@ namespace PokerClass
 			}
 			else
 			{
-				// recursion_count is never reset, so after about 11 steps over the object's life
-				// the search stops and endIndex is left alone.
+				// recursion_count starts at 0 for each search, so past 11 seats that cannot act the
+				// search stops and endIndex is left alone.
 				if(recursion_count>11){return;}
 				endindexsetter(new_number);
 			}
